@@ -60,7 +60,7 @@ public class UnlocksManager : HubSubsystem, ISaveLoad
         CharacterData[] _list = GameHub.Instance.CharacterDB.GetAllCharacters();
         for (int i = 0; i < _list.Length; i++)
         {
-            if(includeNonStandards || _list[i].CharacterType == CharacterData.Categories.Standard)
+            if(includeNonStandards || _list[i].CharacterType == CharacterType.Standard)
             {
                 allowedCharacters.Add(_list[i].ID);
             }
@@ -187,7 +187,7 @@ public class UnlocksManager : HubSubsystem, ISaveLoad
 
         for (int i = 0; i < _list.Length; i++)
         {
-            if (_list[i].CharacterType == CharacterData.Categories.Standard)
+            if (_list[i].CharacterType == CharacterType.Standard)
             {
                 allowedCharacters.Add(_list[i].ID);
             }

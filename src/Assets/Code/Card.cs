@@ -633,7 +633,7 @@ public class Card : MonoBehaviour {
     public IEnumerator AnimateSuggestCard(float delay) {
         if (GameHub.Instance.UserProfile.TimesPlayed == 0) { yield break; }
         if (!PlayerPrefsX.GetBool("suggest", true)) { yield break; }
-        if (ScreenState.Instance.Current != ScreenState.State.Play){ yield break; }
+        if (ScreenState.Instance.Current != ScreenState.CurrentScreen.Main){ yield break; }
         float seconds = 0.8f;
         float t = 0f;
         float angle = 8f;

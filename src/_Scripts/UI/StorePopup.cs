@@ -164,7 +164,7 @@ public class StorePopup : PopupHelper
         GameObject confirmation = LoadPopupPrefabAndReturnIt("ConfirmationPopup", transform.parent);
         ConfirmationPopup pop = confirmation.GetComponent<ConfirmationPopup>();
         pop.ConfirmationType = _type;
-        if (_type == StoreItemTypes.CAC)
+        if (_type == StoreItemTypes.Character)
             pop.PurchasedCharacterID = cacID;
         Invoke("DestroyScreen", 0.5f);
     }

@@ -181,7 +181,7 @@ public class TutorialScreen : PopupHelper
                 return tiles[i];
             }
         }
-        tiles[26].Card.SetSuperPower(super: 1);
+        tiles[26].Card.SetSuperPower(SPvalue: 1);
         tiles[26].Card.SetMultiplier(multiplier: 2);
         return tiles[26];
     }
@@ -289,7 +289,7 @@ public class TutorialScreen : PopupHelper
         while (animating) { yield return null; }
 
         Highlighter.transform.position = LevelManager.Instance.TargetPanel.gameObject.transform.position;
-        GameManager.Instance.ShowCardLabelsAndSuperParticles(show: false);
+        GameManager.Instance.ShowCardLabelsAndSuperParticles(activeState: false);
         TweenAlpha.Begin(Highlighter.gameObject, 0.4f, 1f);
 
         text = "Here is our objective. We must match this many tiles to complete the level.";
@@ -302,9 +302,9 @@ public class TutorialScreen : PopupHelper
         yield return null;
         while (animating) { yield return null; }
 
-        GameManager.Instance.ShowCardLabelsAndSuperParticles(show: true);
+        GameManager.Instance.ShowCardLabelsAndSuperParticles(activeState: true);
         Highlighter.transform.position = MovesPosition.position;
-        GameManager.Instance.ShowCardLabelsAndSuperParticles(show: false);
+        GameManager.Instance.ShowCardLabelsAndSuperParticles(activeState: false);
         TweenAlpha.Begin(Highlighter.gameObject, 0.4f, 1f);
 
         text = "Here is our move limit. If this reaches zero our chance at freedom is gone!";
@@ -316,7 +316,7 @@ public class TutorialScreen : PopupHelper
         AnimateSpeech(null, false);
         yield return null;
         while (animating) { yield return null; }
-        GameManager.Instance.ShowCardLabelsAndSuperParticles(show: true);
+        GameManager.Instance.ShowCardLabelsAndSuperParticles(activeState: true);
 
         text = "You can also select multiple adjacent tiles at once!";
         AnimateSpeech(text, true, 0.5f, "tutorial11");

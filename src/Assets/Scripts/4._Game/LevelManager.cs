@@ -158,7 +158,7 @@ public class LevelManager : MonoBehaviour
 
         StartCoroutine(GameManager.Instance.GrayOutTiles(false));
 
-        StartCoroutine(GameManager.Instance.FadeBoardBG(false));
+        StartCoroutine(GameManager.Instance.FadeBoardBG(false, 0.5f));
 
         SetUpNextLevel();
 

@@ -125,7 +125,7 @@ public class ConfirmationPopup : PopupHelper
         character.transform.localPosition = Vector3.zero;
         var c = character.GetComponent<Character>();
         c.OpenEyes(true);
-        c.SwitchEyeBrows();
+        c.SwitchEyeBrows(false);
         c.OpenMouth(true);
         c.WaveArms();
         if(!c.Prop.name.Contains("Show")) c.Prop.SetActive(false);

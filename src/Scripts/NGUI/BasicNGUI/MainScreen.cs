@@ -424,7 +424,7 @@ public class MainScreen : PopupHelper
 			yield return new WaitForSeconds(0.3f);
 			LoadPrefab("RestoreProgressPopup",PopupNest);
 			yield return null;
-			while (ScreenState.Instance.Current != ScreenState.CurrentScreen.Gameplay) yield return null;
+			while (ScreenState.Instance.Current != ScreenState.CurrentScreen.Main) yield return null;
 			startdelay = 0.3f;
 		}		
 		

@@ -2,7 +2,6 @@ using System;
 using Core;
 using UnityEngine;
 using System.Collections;
-using Vectrosity;
 using System.Collections.Generic;
 using System.Linq;
 using Debug = Core.Debug;

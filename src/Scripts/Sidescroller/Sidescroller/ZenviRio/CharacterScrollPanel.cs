@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ZenviRio.Core;
+using Core;
 
 public class CharacterScrollPanel : MonoBehaviour {
 

@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-using ZenviRio.Audio;
-using ZenviRio.Core;
-using ZenviRio.UI;
+using Core;
 
 public class UpgradeButton : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using ZenviRio.Audio;
 using UnityEngine;
 
 public class UpgradePopup : PopupHelper
