@@ -1,11 +1,11 @@
-// SKELETON (compile-only, to be replaced)
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class HubSubsystem
+public abstract class HubSubsystem
 {
-    public virtual void Init() => throw null;
+    public abstract void Init();
 }
 
-public interface ISaveLoad ;
+public interface ISaveLoad
+{
+    void Save();
+    void Load();
+    void ForceSave(string forcedData);
+}

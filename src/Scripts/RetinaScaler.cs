@@ -1,9 +1,14 @@
-// SKELETON (compile-only, to be replaced)
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class RetinaScaler
 {
-    public static float TempScaler { get; }
+    /// UI units per screen pixel.
+    public static float TempScaler
+    {
+        get
+        {
+            GameObject root = GameObject.Find("UI Root");
+            return root != null ? (float)root.GetComponent<UIRoot>().manualHeight / Screen.height : 1f;
+        }
+    }
 }

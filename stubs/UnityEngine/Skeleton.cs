@@ -184,6 +184,7 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
+        public AnimationCurve(params Keyframe[] keys) => throw null; // Needs_hub (a constructor cannot be declared in another file)
         public float Evaluate(float time) => throw null;
     }
 
