@@ -115,7 +115,7 @@ public static class Build
             foreach (Component c in todo)
             {
                 done.Add(c);
-                FillObject(c, c, "");
+                FillObject(root, c, c, "");
             }
         }
     }
@@ -129,7 +129,7 @@ public static class Build
         }
     }
 
-    static void FillObject(Component owner, object o, string prefix)
+    static void FillObject(GameObject root, Component owner, object o, string prefix)
     {
         for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
         {
@@ -141,7 +141,7 @@ public static class Build
                 object v = f.GetValue(o);
                 if (IsRef(ft))
                 {
-                    if (v == null) f.SetValue(o, Placeholder(owner, name, ft));
+                    if (v == null) f.SetValue(o, Placeholder(root, owner, name, ft));
                 }
                 else if (ft.IsArray)
                 {
@@ -150,8 +150,8 @@ public static class Build
                     for (int i = 0; i < a.Length; i++)
                     {
                         object x = a.GetValue(i);
-                        if (IsRef(e) && x == null) a.SetValue(Placeholder(owner, name + i, e), i);
-                        else if (IsPlain(e)) { if (x == null) a.SetValue(x = Activator.CreateInstance(e), i); FillObject(owner, x, name + i + "."); }
+                        if (IsRef(e) && x == null) a.SetValue(Placeholder(root, owner, name + i, e), i);
+                        else if (IsPlain(e)) { if (x == null) a.SetValue(x = Activator.CreateInstance(e), i); FillObject(root, owner, x, name + i + "."); }
                     }
                     f.SetValue(o, a);
                 }
@@ -160,7 +160,7 @@ public static class Build
                     if (ft == typeof(string)) f.SetValue(o, "");
                     else if (ft == typeof(AnimationCurve)) f.SetValue(o, new AnimationCurve());
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
-                    else if (IsPlain(ft)) { object x = Activator.CreateInstance(ft); f.SetValue(o, x); FillObject(owner, x, name + "."); }
+                    else if (IsPlain(ft)) { object x = Activator.CreateInstance(ft); f.SetValue(o, x); FillObject(root, owner, x, name + "."); }
                 }
             }
         }
@@ -176,13 +176,16 @@ public static class Build
 
     /// <summary>
     /// A blank child for the field: a GameObject gets a bare widget; a button gets a sprite and a collider and sits
-    /// in a holder sprite (NGUI buttons fade through their parent). A scene manager already built is linked instead.
+    /// in a holder sprite (NGUI buttons fade through their parent). One of the game's own components already in the
+    /// hierarchy (or a scene manager) is linked instead.
     /// </summary>
-    static object Placeholder(Component owner, string name, Type t)
+    static object Placeholder(GameObject root, Component owner, string name, Type t)
     {
-        if (t.Assembly == Game && t.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public) != null)
+        if (t.Assembly == Game)
         {
-            Component existing = Made.Values.SelectMany(l => l).FirstOrDefault(c => c != null && c.GetType() == t);
+            Component existing = Under(root).FirstOrDefault(c => c.GetType() == t);
+            if (existing == null && t.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public) != null)
+                existing = Made.Values.SelectMany(l => l).FirstOrDefault(c => c != null && c.GetType() == t);
             if (existing != null) return existing;
         }
         if (t == typeof(GameObject)) return Go(name, owner.gameObject, typeof(UIWidget));
