@@ -1,15 +1,20 @@
-// SKELETON (compile-only, to be replaced)
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
-public partial class ScreenState
+public class ScreenState : MonoBehaviour
 {
     public enum CurrentScreen
     {
         Main, Gameplay, Pause, Results, Settings, Slots, Ads, Characters, Store, Upgrades,
         Tutorial, TutorialDoubleSelection
     }
-    public static ScreenState Instance { get; }
+
+    public static ScreenState Instance { get; private set; }
+
     public CurrentScreen Current { get; set; }
+
+    void Awake()
+    {
+        Instance = this;
+        Current = CurrentScreen.Main;
+    }
 }
