@@ -38,6 +38,9 @@ public class LocationManager : MonoBehaviour
     public void SetLanguage()
     {
         _translations = (IsLocalized && IsTranslationAllowed) ? _allTranslations[DeviceLanguage] : new JSONClass();
+        Localization.dictionary.Clear();
+        foreach (string key in ((JSONClass)_translations).Keys) Localization.dictionary[key] = _translations[key];
+        Localization.localizationHasBeenSet = true;
     }
 
     /// The translation of key, or null when there is none (or translation is off).

@@ -8,6 +8,8 @@ namespace SimpleJSON
     {
         private readonly OrderedDictionary<string, JSONNode> m_Dict = new OrderedDictionary<string, JSONNode>();
 
+        public IEnumerable<string> Keys { get { return m_Dict.Keys; } }
+
         public override JSONNode this[string aKey]
         {
             get
