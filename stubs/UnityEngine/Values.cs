@@ -109,7 +109,7 @@ namespace UnityEngine
         static float Deg(double radians)
         {
             float d = (float)(radians * 180.0 / Math.PI) % 360f;
-            return d < 0f ? d + 360f : d;
+            return d < 0f ? d + 360f : d + 0f;
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
