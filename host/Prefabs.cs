@@ -2,6 +2,7 @@
 // (EngineHost.RegisterAsset). Each is built inactive, filled, then activated, so clones awake filled.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using static Build;
@@ -50,7 +51,7 @@ public static class Prefabs
     static string[] Characters()
     {
         string text = File.ReadAllText(Path.Combine(EngineHost.ResourcesFolder, "Data", "Characters.json"));
-        return Array.ConvertAll(Regex.Matches(text, "\"prefab\"\\s*:\\s*\"([^\"]+)\"").ToArray(), m => m.Groups[1].Value);
+        return Array.ConvertAll(Regex.Matches(text, "\"prefab\"\\s*:\\s*\"([^\"]+)\"").Cast<Match>().ToArray(), m => m.Groups[1].Value);
     }
 
     static GameObject Simple(string name, params Type[] comps) => Root(name, comps);

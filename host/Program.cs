@@ -44,7 +44,7 @@ public static class Program
         EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         EngineHost.PrefsFile = prefs;
         if (lang != null) LocationManager.DeviceLanguage = lang;
-        iCloudStore.File = cloud;
+        Services.CloudKeyValueStore.File = cloud;
         Prefabs.Register();
         EngineHost.RegisterScene("Main", SceneBuilder.Build);
         SceneManager.LoadScene("Main");
