@@ -44,7 +44,7 @@ public static class SceneBuilder
         cl.TargetColorsDarker = new[] { Hex("7A5E00"), Hex("5E5E5E"), Hex("135A8A"), Hex("4F2A80") };
         cl.TargetColorsSmoke = new[] { Hex("BB9100", 0.4f), Hex("A0A0A0", 0.4f), Hex("259EEB", 0.4f), Hex("8E53D7", 0.4f) };
         cl.BackdropColor = new[] { Hex("3A2E3C"), Hex("1A141B") };
-        cl.ColorBucket = new[] { Hex("D9435A"), Hex("4CAF50") };
+        cl.ColorBucket = new[] { Hex("D9435A"), Hex("4CAF50"), Hex("40383F"), Color.white, Hex("1A141B") };
         roots.Add(colors);
 
         GameObject ui = Root("UI Root");
