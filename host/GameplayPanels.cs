@@ -47,7 +47,7 @@ public static class GameplayPanels
         }
 
         UpgradesManager um = Add<UpgradesManager>(Go("UpgradesManager", gameplay));
-        UIButton shuffle = SceneBuilder.Button(top, "ShuffleButton", new Vector3(220, -140, 0));
+        UIButton shuffle = SceneBuilder.Button(moves, "ShuffleButton", new Vector3(440, 0, 0));
         Set(um, "ShuffleButton", shuffle);
         Set(um, "ShuffleCountLabel", Go("ShuffleCountLabel", shuffle.gameObject, typeof(UILabel)).GetComponent<UILabel>());
     }

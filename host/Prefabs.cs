@@ -36,7 +36,7 @@ public static class Prefabs
         Popup("HelpPopup", typeof(HelpPopup), Help);
         Popup("CharacterPopup", typeof(CharacterPopup), Characters);
         Popup("StorePopup", typeof(StorePopup), Store);
-        Popup("UpgradesPopup", typeof(UpgradePopup), null);
+        Popup("UpgradesPopup", typeof(UpgradePopup), p => ((UpgradePopup)p).GoldCountLabel = Go("GoldCountLabel", p.gameObject, typeof(UILabel)).GetComponent<UILabel>());
         Popup("SettingsPopup", typeof(SettingsPopup), Settings);
         Popup("RestoreProgressPopup", typeof(RestoreProgressPopup), null);
         Popup("CloudRestorePopup", typeof(CloudRestorePopup), null);

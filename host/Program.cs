@@ -32,7 +32,7 @@ public static class Program
         {
             if (!Run(line)) return;
         }
-        EngineHost.Quit();
+        Quit();
     }
 
     /// <summary>Sets up the engine as Unity's player would, and loads the scene "Main".</summary>
@@ -67,10 +67,17 @@ public static class Program
                 break;
             case "drag": Drag(w); break;
             case "show": Console.Write(TextScreen.Show()); break;
-            case "quit": EngineHost.Quit(); return false;
+            case "quit": Quit(); return false;
             default: Console.WriteLine("? unknown command: " + line.Trim()); break;
         }
         return true;
+    }
+
+    /// <summary>As Unity's player on quitting: OnApplicationQuit, then the PlayerPrefs are written.</summary>
+    static void Quit()
+    {
+        EngineHost.Quit();
+        PlayerPrefs.Save();
     }
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
