@@ -167,7 +167,7 @@ public static class Build
     }
 
     static bool Serialized(FieldInfo f) =>
-        !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsDefined(typeof(HideInInspector))
+        !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsDefined(typeof(HideInInspector))
         && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
     static bool IsRef(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
