@@ -31,7 +31,7 @@ public static class GameplayPanels
         TargetHighlight = Go("TargetHighlight", target, typeof(UISprite));
         TargetHighlight.GetComponent<UISprite>().alpha = 0f;
 
-        GameObject boosts = Go("Boosts", gameplay, new Vector3(0, -620, 0), typeof(UIWidget));
+        GameObject boosts = Go("Boosts", gameplay, new Vector3(0, 150, 0), typeof(UIWidget));
         string[] names = { "BombBoost", "MineBoost", "MagnetBoost", "FlipAllBoost" };
         sb.BoostsArray = new UpgradeButton[4];
         for (int i = 0; i < 4; i++)
