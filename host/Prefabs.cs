@@ -81,6 +81,7 @@ public static class Prefabs
         GameObject root = Root("Card");
         Card card = Add<Card>(root);
         Set(card, "TileColors", (Color[])SceneBuilder.TileColors.Clone());
+        Set(card, "SuggestionCurve", SceneBuilder.Curve(0, 0, 0.5f, 1, 1, 0));
         GameObject scaler = Field(card, "Scaler");
         GameObject alpha = Go("TileAlpha", scaler, typeof(UISprite));
         alpha.GetComponent<UISprite>().alpha = 0f;

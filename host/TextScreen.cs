@@ -65,7 +65,7 @@ public static class TextScreen
         if (GameManager.Instance == null || GameManager.Instance.allTiles == null) return;
         List<Tile> tiles = GameManager.Instance.allTiles.Where(t => t != null && t.Card != null).OrderBy(t => t.PositionInGrid).ToList();
         if (!tiles.Any(t => t.gameObject.activeInHierarchy && t.Card.TileAlpha.alpha > 0.02f)) return;
-        sb.AppendLine("board (G gold, S silver, B blue, P purple; * special +N; # blocked), row 5 on top:");
+        sb.AppendLine("board (G gold, S silver, B blue, P purple; * special +N; # blocked; ~ hint), row 5 on top:");
         foreach (var row in tiles.GroupBy(t => t.Row).OrderByDescending(r => r.Key))
         {
             sb.Append(" r" + row.Key + ":");
@@ -75,6 +75,7 @@ public static class TextScreen
                 Vector3 p = cam.WorldToScreenPoint(t.transform.position);
                 string v = c.Value >= 0 && c.Value < 5 ? "GSBPX"[c.Value].ToString() : "?";
                 if (c.SuperPower > 0) v += "*";
+                if (c.transform.GetChild(0).localEulerAngles.z != 0) v += "~";
                 if (c.Multiplier > 1) v += "+" + (c.Multiplier - 1);
                 if (t.State == SelectionState.Blocked) v += "#";
                 sb.Append(" " + t.PositionInGrid + ":" + v + "(" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y) + ")");
