@@ -32,7 +32,7 @@ public static class Prefabs
         EngineHost.RegisterAsset("Prefabs/SecretCharacterLevel", () => Done(Simple("SecretCharacterLevel", typeof(UISprite))));
         EngineHost.RegisterAsset("Prefabs/SecretCharacterScore", () => Done(Simple("SecretCharacterScore", typeof(UISprite))));
         Popup("CharacterSelectionPopup", typeof(CharacterSelectionPopup), null);
-        Popup("PausePopup", typeof(PausePopup), p => Get<UIButton>(p, "ReallyQuitButton").gameObject.SetActive(false));
+        Popup("PausePopup", typeof(PausePopup), p => { Fill(p.gameObject); Get<UIButton>(p, "ReallyQuitButton").gameObject.SetActive(false); });
         Popup("HelpPopup", typeof(HelpPopup), Help);
         Popup("CharacterPopup", typeof(CharacterPopup), Characters);
         Popup("StorePopup", typeof(StorePopup), Store);
