@@ -86,7 +86,10 @@ public static class SceneBuilder
         Set(main, "Exclamations", marks);
         GameObject names = Go("RandomNames", homeGo, new Vector3(0, 200, 0));
         RandomNames rn = Add<RandomNames>(names);
-        Set(rn, "Labels", new[] { Go("NamesLabel", names, typeof(UILabel), typeof(UILocalize)).GetComponent<UILabel>() });
+        GameObject namesLabel = Go("NamesLabel", names, typeof(UILabel), typeof(UILocalize));
+        namesLabel.GetComponent<UILocalize>().key = "names";
+        namesLabel.GetComponent<UILocalize>().enabled = false;
+        Set(rn, "Labels", new[] { namesLabel.GetComponent<UILabel>() });
         Set(rn, "RandomNamesArray", new[] { "JOHN & JANE", "ROMEO & JULIET", "ADAM & EVE", "BONNIE & CLYDE" });
 
         GameObject top = Go("TopButtons", homeGo, new Vector3(0, 500, 0), typeof(UIWidget));
