@@ -197,6 +197,9 @@ public static class Prefabs
             Go("Off", t, typeof(UILabel)).GetComponent<UILabel>().text = toggles[i].Replace("Toggle", "").ToUpper() + " OFF";
             Add<ToggleSettingsButton>(t).buttonType = (ToggleSettingsButton.SoundType)i;
         }
+        UIButton translation = SceneBuilder.Button(node, "TranslationButton", new Vector3(0, -200, 0));
+        Set(settings, "TranslationButton", translation);
+        Set(settings, "TranslationButtonLabels", new[] { Go("TranslationLabel", translation.gameObject, typeof(UILabel)).GetComponent<UILabel>() });
         Field(settings, "RestoreFeedback", typeof(UILabel)).SetActive(false);
         Field(settings, "TwitterClickerFX", typeof(UIWidget)).SetActive(false);
     }
