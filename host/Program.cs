@@ -43,7 +43,7 @@ public static class Program
         EngineHost.SetScreen(640, 1136);
         EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         EngineHost.PrefsFile = prefs;
-        if (lang != null) LocationManager.DeviceLanguage = lang;
+        LocationManager.DeviceLanguage = lang ?? "en";
         Services.CloudKeyValueStore.File = cloud;
         Prefabs.Register();
         EngineHost.RegisterScene("Main", SceneBuilder.Build);
