@@ -36,7 +36,7 @@ public static class Prefabs
         Popup("HelpPopup", typeof(HelpPopup), Help);
         Popup("CharacterPopup", typeof(CharacterPopup), Characters);
         Popup("StorePopup", typeof(StorePopup), Store);
-        Popup("UpgradesPopup", typeof(UpgradePopup), p => ((UpgradePopup)p).GoldCountLabel = Go("GoldCountLabel", p.gameObject, typeof(UILabel)).GetComponent<UILabel>());
+        Popup("UpgradesPopup", typeof(UpgradePopup), Upgrades);
         Popup("SettingsPopup", typeof(SettingsPopup), Settings);
         Popup("RestoreProgressPopup", typeof(RestoreProgressPopup), null);
         Popup("CloudRestorePopup", typeof(CloudRestorePopup), null);
@@ -184,6 +184,15 @@ public static class Prefabs
         ((StorePopup)store).CoinPackages = packages;
         GameObject blackout = Field(store, "Blackout", typeof(UISprite));
         blackout.GetComponent<UISprite>().alpha = 0f;
+    }
+
+    /// <summary>The six upgrade rows (270 apart) fit the screen: the list starts high and is scaled down.</summary>
+    static void Upgrades(Component popup)
+    {
+        ((UpgradePopup)popup).GoldCountLabel = Go("GoldCountLabel", popup.gameObject, typeof(UILabel)).GetComponent<UILabel>();
+        GameObject nest = Go("ContentNest", popup.gameObject, new Vector3(0, 480, 0));
+        nest.transform.localScale = Vector3.one * 0.75f;
+        Set(popup, "ContentNest", nest.transform);
     }
 
     static void Settings(Component settings)
