@@ -161,6 +161,18 @@ public static class Prefabs
         Go("LeftPivot", panel, new Vector3(-200, 0, 0));
         Go("RightPivot", panel, new Vector3(200, 0, 0));
         Go("CharacterItemsContainer", panel);
+        // the panel shows and hides the popup's own select and buy buttons, and the secret conditions together
+        UIButton select = SceneBuilder.Button(popup.gameObject, "SelectButton", new Vector3(-120, -400, 0));
+        UIButton buy = SceneBuilder.Button(popup.gameObject, "BuyButton", new Vector3(120, -400, 0));
+        Set(popup, "SelectButton", select);
+        Set(popup, "BuyButton", buy);
+        Set(popup, "PriceLabel", new[] { Go("PriceLabel", buy.gameObject, typeof(UILabel)).GetComponent<UILabel>() });
+        Set(csp, "selectButton", select.gameObject);
+        Set(csp, "buyButton", buy.gameObject);
+        GameObject secret = Field(csp, "secretContent", typeof(UIWidget));
+        Set(csp, "SecretTitleLabel", Go("SecretTitleLabel", secret, typeof(UILabel)).GetComponent<UILabel>());
+        Set(csp, "SecretTargetLabel", Go("SecretTargetLabel", secret, new Vector3(0, -40, 0), typeof(UILabel)).GetComponent<UILabel>());
+        Set(csp, "CollectedTotalLabel", new[] { Go("CollectedTotalLabel", panel, new Vector3(-30, 300, 0), typeof(UILabel)).GetComponent<UILabel>() });
     }
 
     static void Store(Component store)
