@@ -1,5 +1,6 @@
 // Stands in for the app store's in-app billing (Prime31 StoreKit): it knows no prices and answers
-// every purchase "not paid" and every restore "nothing to restore".
+// every purchase "not paid" (printing it, as the device's store shows its alert) and every restore
+// "nothing to restore".
 // TestPays is set ONLY by a test's own code: no setting, file, environment variable, date or
 // command-line switch sets it. While it is true, purchases are paid and restores return them.
 using System;
@@ -20,6 +21,7 @@ namespace Services
         public static void Purchase(string productId, Action<bool> answer)
         {
             if (TestPays) paid.Add(productId);
+            else Console.WriteLine("Store: transaction failed, " + productId + " not paid");
             answer(TestPays);
         }
 
