@@ -41,7 +41,7 @@ public static class Prefabs
         Popup("RestoreProgressPopup", typeof(RestoreProgressPopup), null);
         Popup("CloudRestorePopup", typeof(CloudRestorePopup), null);
         Popup("ConfirmationPopup", typeof(ConfirmationPopup), null);
-        Popup("CollectionPopup", typeof(CollectionPopup), null);
+        Popup("CollectionPopup", typeof(CollectionPopup), Collection);
         Popup("ResultsPopup", typeof(ResultsPopup), Results);
         Popup("SlotsPopup", typeof(SlotsPopup), Slots);
         Popup("TutorialScreen", typeof(TutorialScreen), Tutorial);
@@ -205,6 +205,34 @@ public static class Prefabs
         GameObject nest = Go("ContentNest", popup.gameObject, new Vector3(0, 480, 0));
         nest.transform.localScale = Vector3.one * 0.75f;
         Set(popup, "ContentNest", nest.transform);
+    }
+
+    /// <summary>The gift: it drops in, a tap opens it on the character (name, unlocked / already owned, coins), then select or collect.</summary>
+    static void Collection(Component c)
+    {
+        Field(c, "Blackout", typeof(UISprite)).GetComponent<UISprite>().alpha = 0f;
+        Field(c, "Shadow", typeof(UISprite));
+        Field(c, "Gift", typeof(UISprite));
+        Field(c, "TapLabel", typeof(UILabel)).GetComponent<UILabel>().text = "TAP THE GIFT";
+        GameObject opened = Field(c, "OpenedGift", typeof(UIWidget));
+        opened.SetActive(false);
+        Field(c, "GodStuff", typeof(UIWidget)).SetActive(false);
+        Set(c, "NewCharacter", Go("NewCharacter", Go("CharacterNest", c.gameObject, typeof(UIWidget))));
+        Set(c, "NewContent", Go("NewContent", opened, typeof(UIWidget)));
+        Set(c, "CacName", new[] { Go("CacName", opened, new Vector3(0, 300, 0), typeof(UILabel)).GetComponent<UILabel>() });
+        UILabel unlocked = Go("UnlockedLabel", opened, new Vector3(0, 250, 0), typeof(UILabel)).GetComponent<UILabel>();
+        unlocked.text = "UNLOCKED";
+        Set(c, "UnlockedLabel", new[] { unlocked });
+        GameObject coins = Go("CoinsLabel", opened, new Vector3(0, 200, 0), typeof(UILabel));
+        coins.SetActive(false);
+        Set(c, "CoinsLabel", new[] { coins.GetComponent<UILabel>() });
+        Fields(c, "OpenParticles", 2, typeof(ParticleSystem));
+        foreach (string b in new[] { "SelectButton", "CollectButton" })
+        {
+            UIButton button = SceneBuilder.Button(c.gameObject, b, new Vector3(0, -400, 0));
+            button.gameObject.SetActive(false);
+            Set(c, b, button);
+        }
     }
 
     static void Settings(Component settings)
