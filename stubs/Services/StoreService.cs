@@ -28,7 +28,7 @@ namespace Services
         /// <summary>Answers at once with the product ids bought before (paid ones only).</summary>
         public static void Restore(Action<List<string>> answer)
         {
-            answer(new List<string>(paid));
+            answer(TestPays ? new List<string>(paid) : new List<string>());
         }
     }
 }
