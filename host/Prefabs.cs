@@ -36,12 +36,12 @@ public static class Prefabs
         Popup("HelpPopup", typeof(HelpPopup), Help);
         Popup("CharacterPopup", typeof(CharacterPopup), Characters);
         Popup("StorePopup", typeof(StorePopup), Store);
-        Popup("UpgradesPopup", typeof(UpgradePopup), p => ((UpgradePopup)p).GoldCountLabel = Go("GoldCountLabel", p.gameObject, typeof(UILabel)).GetComponent<UILabel>());
+        Popup("UpgradesPopup", typeof(UpgradePopup), Upgrades);
         Popup("SettingsPopup", typeof(SettingsPopup), Settings);
         Popup("RestoreProgressPopup", typeof(RestoreProgressPopup), null);
         Popup("CloudRestorePopup", typeof(CloudRestorePopup), null);
         Popup("ConfirmationPopup", typeof(ConfirmationPopup), null);
-        Popup("CollectionPopup", typeof(CollectionPopup), null);
+        Popup("CollectionPopup", typeof(CollectionPopup), Collection);
         Popup("ResultsPopup", typeof(ResultsPopup), Results);
         Popup("SlotsPopup", typeof(SlotsPopup), Slots);
         Popup("TutorialScreen", typeof(TutorialScreen), Tutorial);
@@ -161,6 +161,18 @@ public static class Prefabs
         Go("LeftPivot", panel, new Vector3(-200, 0, 0));
         Go("RightPivot", panel, new Vector3(200, 0, 0));
         Go("CharacterItemsContainer", panel);
+        // the panel shows and hides the popup's own select and buy buttons, and the secret conditions together
+        UIButton select = SceneBuilder.Button(popup.gameObject, "SelectButton", new Vector3(-120, -400, 0));
+        UIButton buy = SceneBuilder.Button(popup.gameObject, "BuyButton", new Vector3(120, -400, 0));
+        Set(popup, "SelectButton", select);
+        Set(popup, "BuyButton", buy);
+        Set(popup, "PriceLabel", new[] { Go("PriceLabel", buy.gameObject, typeof(UILabel)).GetComponent<UILabel>() });
+        Set(csp, "selectButton", select.gameObject);
+        Set(csp, "buyButton", buy.gameObject);
+        GameObject secret = Field(csp, "secretContent", typeof(UIWidget));
+        Set(csp, "SecretTitleLabel", Go("SecretTitleLabel", secret, typeof(UILabel)).GetComponent<UILabel>());
+        Set(csp, "SecretTargetLabel", Go("SecretTargetLabel", secret, new Vector3(0, -40, 0), typeof(UILabel)).GetComponent<UILabel>());
+        Set(csp, "CollectedTotalLabel", new[] { Go("CollectedTotalLabel", panel, new Vector3(-30, 300, 0), typeof(UILabel)).GetComponent<UILabel>() });
     }
 
     static void Store(Component store)
@@ -184,6 +196,43 @@ public static class Prefabs
         ((StorePopup)store).CoinPackages = packages;
         GameObject blackout = Field(store, "Blackout", typeof(UISprite));
         blackout.GetComponent<UISprite>().alpha = 0f;
+    }
+
+    /// <summary>The six upgrade rows (270 apart) fit the screen: the list starts high and is scaled down.</summary>
+    static void Upgrades(Component popup)
+    {
+        ((UpgradePopup)popup).GoldCountLabel = Go("GoldCountLabel", popup.gameObject, typeof(UILabel)).GetComponent<UILabel>();
+        GameObject nest = Go("ContentNest", popup.gameObject, new Vector3(0, 480, 0));
+        nest.transform.localScale = Vector3.one * 0.75f;
+        Set(popup, "ContentNest", nest.transform);
+    }
+
+    /// <summary>The gift: it drops in, a tap opens it on the character (name, unlocked / already owned, coins), then select or collect.</summary>
+    static void Collection(Component c)
+    {
+        Field(c, "Blackout", typeof(UISprite)).GetComponent<UISprite>().alpha = 0f;
+        Field(c, "Shadow", typeof(UISprite));
+        Field(c, "Gift", typeof(UISprite));
+        Field(c, "TapLabel", typeof(UILabel)).GetComponent<UILabel>().text = "TAP THE GIFT";
+        GameObject opened = Field(c, "OpenedGift", typeof(UIWidget));
+        opened.SetActive(false);
+        Field(c, "GodStuff", typeof(UIWidget)).SetActive(false);
+        Set(c, "NewCharacter", Go("NewCharacter", Go("CharacterNest", c.gameObject, typeof(UIWidget))));
+        Set(c, "NewContent", Go("NewContent", opened, typeof(UIWidget)));
+        Set(c, "CacName", new[] { Go("CacName", opened, new Vector3(0, 300, 0), typeof(UILabel)).GetComponent<UILabel>() });
+        UILabel unlocked = Go("UnlockedLabel", opened, new Vector3(0, 250, 0), typeof(UILabel)).GetComponent<UILabel>();
+        unlocked.text = "UNLOCKED";
+        Set(c, "UnlockedLabel", new[] { unlocked });
+        GameObject coins = Go("CoinsLabel", opened, new Vector3(0, 200, 0), typeof(UILabel));
+        coins.SetActive(false);
+        Set(c, "CoinsLabel", new[] { coins.GetComponent<UILabel>() });
+        Fields(c, "OpenParticles", 2, typeof(ParticleSystem));
+        foreach (string b in new[] { "SelectButton", "CollectButton" })
+        {
+            UIButton button = SceneBuilder.Button(c.gameObject, b, new Vector3(0, -400, 0));
+            button.gameObject.SetActive(false);
+            Set(c, b, button);
+        }
     }
 
     static void Settings(Component settings)
