@@ -215,6 +215,7 @@ public static class Prefabs
         var highlighters = new GameObject[3];
         for (int i = 0; i < 3; i++) highlighters[i] = Go("IconHighlighter" + i, node, typeof(UISprite));
         Set(slots, "IconHighlighters", highlighters);
+        Set(slots, "TokensCountLabels", new[] { Go("TokensCountLabel", node, typeof(UILabel)).GetComponent<UILabel>() });
         GameObject rewarder = Go("Rewarder", slots.gameObject);
         Set(slots, "Rewarder", Add<Rewarder>(rewarder));
         rewarder.SetActive(false);
