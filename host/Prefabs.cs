@@ -26,6 +26,11 @@ public static class Prefabs
     {
         EngineHost.RegisterAsset("Prefabs/Card", Card);
         foreach (string prefab in Characters()) EngineHost.RegisterAsset("Prefabs/CACs/" + prefab, () => Character(prefab));
+        for (int i = 0; i < 5; i++)
+        {
+            string bg = "Background_" + i.ToString("00");
+            EngineHost.RegisterAsset("Textures/ScrollerBGs/" + bg, () => new Texture { name = bg });
+        }
         EngineHost.RegisterAsset("Prefabs/UpgradeItem", () => Done(Simple("UpgradeItem", typeof(UpgradeItem))));
         EngineHost.RegisterAsset("Prefabs/UI/Widgets/SlotsItem", () => Done(Simple("SlotsItem", typeof(UISprite), typeof(SlotsItem))));
         EngineHost.RegisterAsset("Prefabs/UI/Widgets/CharacterSelectItem", () => Done(Simple("CharacterSelectItem", typeof(CharacterSelectItem))));
