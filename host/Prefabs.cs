@@ -211,6 +211,8 @@ public static class Prefabs
         GameObject buttons = Go("ResultsButtons", results.gameObject, typeof(UIWidget));
         GameObject divorce = Go("DivorceButton", buttons, typeof(UISprite), typeof(BoxCollider), typeof(UIButton));
         Set(results, "DivorceButton", divorce);
+        Field(results, "NewBestStamp", typeof(UISprite)).GetComponent<UISprite>().alpha = 0f;
+        Field(results, "RewardStampRight", typeof(UISprite)).SetActive(false);
     }
 
     static void Slots(Component slots)
