@@ -28,11 +28,11 @@ public class FlowTests : GameTest
         Wait(after);
     }
 
-    /// <summary>The last move of a game that has not reached its target, then the runners' end.</summary>
-    void GameOver(int tokens = 0)
+    /// <summary>A game whose state is set as the game would have it, then its last move short of the target and the runners' end.</summary>
+    void GameOver(System.Action state)
     {
         StartGame();
-        Board.SlotsTokens = tokens;
+        state();
         Board.SetMoves(1);
         Move(20);
     }
@@ -91,11 +91,7 @@ public class FlowTests : GameTest
     [Fact]
     public void J11_SlotsSpendATokenPayThreeAlikeAndQuitTurnsTokensIntoCoins()
     {
-        StartGame();
-        Profile.TimesPlayed = 3;
-        Board.SlotsTokens = 3;
-        Board.SetMoves(1);
-        Move(20);
+        GameOver(() => { Profile.TimesPlayed = 3; Board.SlotsTokens = 3; });
         SlotsPopup slots = Find<SlotsPopup>("SlotsPopup");
         Assert.Equal(ScreenState.CurrentScreen.Slots, ScreenState.Instance.Current);
         Tap("SpinButton", 0);
@@ -127,7 +123,7 @@ public class FlowTests : GameTest
     [Fact]
     public void SlotsPayEachWinAndAMoveWinGoesOnWithTheGame()
     {
-        GameOver(5);
+        GameOver(() => Board.SlotsTokens = 5);
         SlotsPopup slots = Find<SlotsPopup>("SlotsPopup");
         int coins = Board.RewardCount;
         SpinTo(slots, SlotsItem.SlotTypes.Tokens);
@@ -153,11 +149,7 @@ public class FlowTests : GameTest
     [Fact]
     public void SlotsWithoutAWinSayGameOverThenOfferAnExtraSpinAfterAnAd()
     {
-        StartGame();
-        Profile.TimesPlayed = 20;
-        Board.SlotsTokens = 1;
-        Board.SetMoves(1);
-        Move(20);
+        GameOver(() => { Profile.TimesPlayed = 20; Board.SlotsTokens = 1; });
         SlotsPopup slots = Find<SlotsPopup>("SlotsPopup");
         UnityEngine.Random.InitState(1);
         Tap("SpinButton", 6);
@@ -172,19 +164,10 @@ public class FlowTests : GameTest
         Assert.True(Field<bool>(slots, "jackpot"));
     }
 
-    void EndWithResults(int score, int coins)
-    {
-        StartGame();
-        Board.ScoreCount = score;
-        Board.RewardCount = coins;
-        Board.SetMoves(1);
-        Move(20);
-    }
-
     [Fact]
     public void J12_ResultsShowScoreNewBestAndRewardDoubledAfterAnAdThenPlayAgain()
     {
-        EndWithResults(900, 40);
+        GameOver(() => { Board.ScoreCount = 900; Board.RewardCount = 40; });
         ResultsPopup results = Find<ResultsPopup>("ResultsPopup");
         int score = Board.ScoreCount;
         Assert.Equal(score.ToString("#,##0"), Text(results, "ScoreLabel"));
@@ -207,7 +190,7 @@ public class FlowTests : GameTest
     [Fact]
     public void ResultsUnlockScoreLockedCharactersOnlyForANewBest()
     {
-        EndWithResults(3000, 0);
+        GameOver(() => Board.ScoreCount = 3000);
         Assert.True(GameHub.Instance.UnlocksManager.IsUnlocked("astronaut"));
         Assert.False(GameHub.Instance.UnlocksManager.IsUnlocked("alienQueen"));
         int best = Profile.HighScore;
@@ -225,13 +208,7 @@ public class FlowTests : GameTest
     [Fact]
     public void ResultsMultiplyTheRewardAndPlayAgainOpensAGiftWhenOwned()
     {
-        StartGame();
-        Profile.GoldMultiplier = 2;
-        Profile.Gifts = 1;
-        Board.GoldMultiplierBonus = 2;
-        Board.RewardCount = 50;
-        Board.SetMoves(1);
-        Move(20);
+        GameOver(() => { Profile.GoldMultiplier = 2; Profile.Gifts = 1; Board.GoldMultiplierBonus = 2; Board.RewardCount = 50; });
         ResultsPopup results = Find<ResultsPopup>("ResultsPopup");
         Assert.Equal("200", Text(results, "RewardLabel"));
         Assert.Equal(280, Profile.Gold);
