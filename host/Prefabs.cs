@@ -26,6 +26,11 @@ public static class Prefabs
     {
         EngineHost.RegisterAsset("Prefabs/Card", Card);
         foreach (string prefab in Characters()) EngineHost.RegisterAsset("Prefabs/CACs/" + prefab, () => Character(prefab));
+        for (int i = 0; i < 5; i++)
+        {
+            string bg = "Background_" + i.ToString("00");
+            EngineHost.RegisterAsset("Textures/ScrollerBGs/" + bg, () => new Texture { name = bg });
+        }
         EngineHost.RegisterAsset("Prefabs/UpgradeItem", () => Done(Simple("UpgradeItem", typeof(UpgradeItem))));
         EngineHost.RegisterAsset("Prefabs/UI/Widgets/SlotsItem", () => Done(Simple("SlotsItem", typeof(UISprite), typeof(SlotsItem))));
         EngineHost.RegisterAsset("Prefabs/UI/Widgets/CharacterSelectItem", () => Done(Simple("CharacterSelectItem", typeof(CharacterSelectItem))));
@@ -258,6 +263,8 @@ public static class Prefabs
         GameObject buttons = Go("ResultsButtons", results.gameObject, typeof(UIWidget));
         GameObject divorce = Go("DivorceButton", buttons, typeof(UISprite), typeof(BoxCollider), typeof(UIButton));
         Set(results, "DivorceButton", divorce);
+        Field(results, "NewBestStamp", typeof(UISprite)).GetComponent<UISprite>().alpha = 0f;
+        Field(results, "RewardStampRight", typeof(UISprite)).SetActive(false);
     }
 
     static void Slots(Component slots)
@@ -267,6 +274,7 @@ public static class Prefabs
         var highlighters = new GameObject[3];
         for (int i = 0; i < 3; i++) highlighters[i] = Go("IconHighlighter" + i, node, typeof(UISprite));
         Set(slots, "IconHighlighters", highlighters);
+        Set(slots, "TokensCountLabels", new[] { Go("TokensCountLabel", node, typeof(UILabel)).GetComponent<UILabel>() });
         GameObject rewarder = Go("Rewarder", slots.gameObject);
         Set(slots, "Rewarder", Add<Rewarder>(rewarder));
         rewarder.SetActive(false);
