@@ -26,22 +26,27 @@ public static class Prefabs
     {
         EngineHost.RegisterAsset("Prefabs/Card", Card);
         foreach (string prefab in Characters()) EngineHost.RegisterAsset("Prefabs/CACs/" + prefab, () => Character(prefab));
+        for (int i = 0; i < 5; i++)
+        {
+            string bg = "Background_" + i.ToString("00");
+            EngineHost.RegisterAsset("Textures/ScrollerBGs/" + bg, () => new Texture { name = bg });
+        }
         EngineHost.RegisterAsset("Prefabs/UpgradeItem", () => Done(Simple("UpgradeItem", typeof(UpgradeItem))));
         EngineHost.RegisterAsset("Prefabs/UI/Widgets/SlotsItem", () => Done(Simple("SlotsItem", typeof(UISprite), typeof(SlotsItem))));
         EngineHost.RegisterAsset("Prefabs/UI/Widgets/CharacterSelectItem", () => Done(Simple("CharacterSelectItem", typeof(CharacterSelectItem))));
         EngineHost.RegisterAsset("Prefabs/SecretCharacterLevel", () => Done(Simple("SecretCharacterLevel", typeof(UISprite))));
         EngineHost.RegisterAsset("Prefabs/SecretCharacterScore", () => Done(Simple("SecretCharacterScore", typeof(UISprite))));
         Popup("CharacterSelectionPopup", typeof(CharacterSelectionPopup), null);
-        Popup("PausePopup", typeof(PausePopup), p => Get<UIButton>(p, "ReallyQuitButton").gameObject.SetActive(false));
+        Popup("PausePopup", typeof(PausePopup), p => { Fill(p.gameObject); Get<UIButton>(p, "ReallyQuitButton").gameObject.SetActive(false); });
         Popup("HelpPopup", typeof(HelpPopup), Help);
         Popup("CharacterPopup", typeof(CharacterPopup), Characters);
         Popup("StorePopup", typeof(StorePopup), Store);
-        Popup("UpgradesPopup", typeof(UpgradePopup), p => ((UpgradePopup)p).GoldCountLabel = Go("GoldCountLabel", p.gameObject, typeof(UILabel)).GetComponent<UILabel>());
+        Popup("UpgradesPopup", typeof(UpgradePopup), Upgrades);
         Popup("SettingsPopup", typeof(SettingsPopup), Settings);
         Popup("RestoreProgressPopup", typeof(RestoreProgressPopup), null);
         Popup("CloudRestorePopup", typeof(CloudRestorePopup), null);
         Popup("ConfirmationPopup", typeof(ConfirmationPopup), null);
-        Popup("CollectionPopup", typeof(CollectionPopup), null);
+        Popup("CollectionPopup", typeof(CollectionPopup), Collection);
         Popup("ResultsPopup", typeof(ResultsPopup), Results);
         Popup("SlotsPopup", typeof(SlotsPopup), Slots);
         Popup("TutorialScreen", typeof(TutorialScreen), Tutorial);
@@ -162,6 +167,18 @@ public static class Prefabs
         Go("LeftPivot", panel, new Vector3(-200, 0, 0));
         Go("RightPivot", panel, new Vector3(200, 0, 0));
         Go("CharacterItemsContainer", panel);
+        // the panel shows and hides the popup's own select and buy buttons, and the secret conditions together
+        UIButton select = SceneBuilder.Button(popup.gameObject, "SelectButton", new Vector3(-120, -400, 0));
+        UIButton buy = SceneBuilder.Button(popup.gameObject, "BuyButton", new Vector3(120, -400, 0));
+        Set(popup, "SelectButton", select);
+        Set(popup, "BuyButton", buy);
+        Set(popup, "PriceLabel", new[] { Go("PriceLabel", buy.gameObject, typeof(UILabel)).GetComponent<UILabel>() });
+        Set(csp, "selectButton", select.gameObject);
+        Set(csp, "buyButton", buy.gameObject);
+        GameObject secret = Field(csp, "secretContent", typeof(UIWidget));
+        Set(csp, "SecretTitleLabel", Go("SecretTitleLabel", secret, typeof(UILabel)).GetComponent<UILabel>());
+        Set(csp, "SecretTargetLabel", Go("SecretTargetLabel", secret, new Vector3(0, -40, 0), typeof(UILabel)).GetComponent<UILabel>());
+        Set(csp, "CollectedTotalLabel", new[] { Go("CollectedTotalLabel", panel, new Vector3(-30, 300, 0), typeof(UILabel)).GetComponent<UILabel>() });
     }
 
     static void Store(Component store)
@@ -187,6 +204,43 @@ public static class Prefabs
         blackout.GetComponent<UISprite>().alpha = 0f;
     }
 
+    /// <summary>The six upgrade rows (270 apart) fit the screen: the list starts high and is scaled down.</summary>
+    static void Upgrades(Component popup)
+    {
+        ((UpgradePopup)popup).GoldCountLabel = Go("GoldCountLabel", popup.gameObject, typeof(UILabel)).GetComponent<UILabel>();
+        GameObject nest = Go("ContentNest", popup.gameObject, new Vector3(0, 480, 0));
+        nest.transform.localScale = Vector3.one * 0.75f;
+        Set(popup, "ContentNest", nest.transform);
+    }
+
+    /// <summary>The gift: it drops in, a tap opens it on the character (name, unlocked / already owned, coins), then select or collect.</summary>
+    static void Collection(Component c)
+    {
+        Field(c, "Blackout", typeof(UISprite)).GetComponent<UISprite>().alpha = 0f;
+        Field(c, "Shadow", typeof(UISprite));
+        Field(c, "Gift", typeof(UISprite));
+        Field(c, "TapLabel", typeof(UILabel)).GetComponent<UILabel>().text = "TAP THE GIFT";
+        GameObject opened = Field(c, "OpenedGift", typeof(UIWidget));
+        opened.SetActive(false);
+        Field(c, "GodStuff", typeof(UIWidget)).SetActive(false);
+        Set(c, "NewCharacter", Go("NewCharacter", Go("CharacterNest", c.gameObject, typeof(UIWidget))));
+        Set(c, "NewContent", Go("NewContent", opened, typeof(UIWidget)));
+        Set(c, "CacName", new[] { Go("CacName", opened, new Vector3(0, 300, 0), typeof(UILabel)).GetComponent<UILabel>() });
+        UILabel unlocked = Go("UnlockedLabel", opened, new Vector3(0, 250, 0), typeof(UILabel)).GetComponent<UILabel>();
+        unlocked.text = "UNLOCKED";
+        Set(c, "UnlockedLabel", new[] { unlocked });
+        GameObject coins = Go("CoinsLabel", opened, new Vector3(0, 200, 0), typeof(UILabel));
+        coins.SetActive(false);
+        Set(c, "CoinsLabel", new[] { coins.GetComponent<UILabel>() });
+        Fields(c, "OpenParticles", 2, typeof(ParticleSystem));
+        foreach (string b in new[] { "SelectButton", "CollectButton" })
+        {
+            UIButton button = SceneBuilder.Button(c.gameObject, b, new Vector3(0, -400, 0));
+            button.gameObject.SetActive(false);
+            Set(c, b, button);
+        }
+    }
+
     static void Settings(Component settings)
     {
         GameObject node = Field(settings, "AnimatorNode", typeof(UIWidget));
@@ -198,6 +252,9 @@ public static class Prefabs
             Go("Off", t, typeof(UILabel)).GetComponent<UILabel>().text = toggles[i].Replace("Toggle", "").ToUpper() + " OFF";
             Add<ToggleSettingsButton>(t).buttonType = (ToggleSettingsButton.SoundType)i;
         }
+        UIButton translation = SceneBuilder.Button(node, "TranslationButton", new Vector3(0, -200, 0));
+        Set(settings, "TranslationButton", translation);
+        Set(settings, "TranslationButtonLabels", new[] { Go("TranslationLabel", translation.gameObject, typeof(UILabel)).GetComponent<UILabel>() });
         Field(settings, "RestoreFeedback", typeof(UILabel)).SetActive(false);
         Field(settings, "TwitterClickerFX", typeof(UIWidget)).SetActive(false);
     }
@@ -207,6 +264,8 @@ public static class Prefabs
         GameObject buttons = Go("ResultsButtons", results.gameObject, typeof(UIWidget));
         GameObject divorce = Go("DivorceButton", buttons, typeof(UISprite), typeof(BoxCollider), typeof(UIButton));
         Set(results, "DivorceButton", divorce);
+        Field(results, "NewBestStamp", typeof(UISprite)).GetComponent<UISprite>().alpha = 0f;
+        Field(results, "RewardStampRight", typeof(UISprite)).SetActive(false);
     }
 
     static void Slots(Component slots)
@@ -216,6 +275,7 @@ public static class Prefabs
         var highlighters = new GameObject[3];
         for (int i = 0; i < 3; i++) highlighters[i] = Go("IconHighlighter" + i, node, typeof(UISprite));
         Set(slots, "IconHighlighters", highlighters);
+        Set(slots, "TokensCountLabels", new[] { Go("TokensCountLabel", node, typeof(UILabel)).GetComponent<UILabel>() });
         GameObject rewarder = Go("Rewarder", slots.gameObject);
         Set(slots, "Rewarder", Add<Rewarder>(rewarder));
         rewarder.SetActive(false);

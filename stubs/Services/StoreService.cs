@@ -1,5 +1,6 @@
 // Stands in for the app store's in-app billing (Prime31 StoreKit): it knows no prices and answers
-// every purchase "not paid" and every restore "nothing to restore".
+// every purchase "not paid" (printing it, as the device's store shows its alert) and every restore
+// "nothing to restore".
 // TestPays is set ONLY by a test's own code: no setting, file, environment variable, date or
 // command-line switch sets it. While it is true, purchases are paid and restores return them.
 using System;
@@ -20,13 +21,14 @@ namespace Services
         public static void Purchase(string productId, Action<bool> answer)
         {
             if (TestPays) paid.Add(productId);
+            else Console.WriteLine("Store: transaction failed, " + productId + " not paid");
             answer(TestPays);
         }
 
         /// <summary>Answers at once with the product ids bought before (paid ones only).</summary>
         public static void Restore(Action<List<string>> answer)
         {
-            answer(new List<string>(paid));
+            answer(TestPays ? new List<string>(paid) : new List<string>());
         }
     }
 }
