@@ -59,7 +59,7 @@ public static class Program
         switch (w[0])
         {
             case "wait": Wait(F(w[1])); break;
-            case "tap": Tap(w[1], 0f); break;
+            case "tap": Tap(w[1], 0f, w.Length > 2 ? int.Parse(w[2]) : 0); break;
             case "hold": Tap(w[1], F(w[2])); break;
             case "tapat":
                 EngineHost.SetPointer(new Vector3(F(w[1]), F(w[2]), 0f), true); Frame();
@@ -90,9 +90,9 @@ public static class Program
     }
 
     /// <summary>As NGUI's camera: press, (hold), release and click on the object named.</summary>
-    static void Tap(string name, float hold)
+    static void Tap(string name, float hold, int n = 0)
     {
-        GameObject go = TextScreen.FindActive(name);
+        GameObject go = TextScreen.FindActive(name, n);
         if (go == null) { Console.WriteLine("! no active object named " + name); return; }
         Collider c = go.GetComponent<Collider>();
         if (c != null && !c.enabled) { Console.WriteLine("! " + name + " is disabled"); return; }

@@ -26,10 +26,11 @@ public static class TextScreen
         }
     }
 
-    /// <summary>The active object with this name; the last found (the most recent) when there are several.</summary>
-    public static GameObject FindActive(string name)
+    /// <summary>The active object with this name: the nth found (from 1), or the last (the most recent) when n is 0.</summary>
+    public static GameObject FindActive(string name, int n = 0)
     {
-        return All().LastOrDefault(go => go.name == name && go.activeInHierarchy);
+        List<GameObject> found = All().Where(go => go.name == name && go.activeInHierarchy).ToList();
+        return n > 0 ? found.ElementAtOrDefault(n - 1) : found.LastOrDefault();
     }
 
     public static string Show()
@@ -41,12 +42,15 @@ public static class TextScreen
         foreach (GameObject go in All())
         {
             UILabel label = go.GetComponent<UILabel>();
-            if (label == null || !go.activeInHierarchy || !label.enabled || string.IsNullOrEmpty(label.text)) continue;
+            Collider button = go.GetComponent<Collider>();
+            string item = label != null && label.enabled && !string.IsNullOrEmpty(label.text) ? go.name + "=" + Clean(label.text)
+                : button != null ? "<" + go.name + (button.enabled ? ">" : " off>") : null;
+            if (item == null || !go.activeInHierarchy) continue;
             if (Alpha(go) < 0.02f || !OnScreen(cam.WorldToScreenPoint(go.transform.position)) || Above<Card>(go) != null) continue;
             string group = Group(go);
             int i = groups.FindIndex(g => g.Key == group);
             if (i < 0) { groups.Add(new KeyValuePair<string, List<string>>(group, new List<string>())); i = groups.Count - 1; }
-            groups[i].Value.Add(go.name + "=" + Clean(label.text));
+            groups[i].Value.Add(item);
         }
         foreach (var g in groups) sb.AppendLine("[" + g.Key + "] " + string.Join(" | ", g.Value));
         Board(sb, cam);
