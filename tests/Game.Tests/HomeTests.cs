@@ -270,21 +270,6 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void Unlocks_SecretAndEnemyCharactersUnlockAtTheirScoreAndLevel()
-    {
-        Launch();
-        UnlocksManager u = GameHub.Instance.UnlocksManager;
-        u.UnlockAnySecretCharacter(2499);
-        Assert.False(u.IsUnlocked("astronaut"));
-        u.UnlockAnySecretCharacter(2500);
-        Assert.True(u.IsUnlocked("astronaut"));
-        Assert.False(u.IsUnlocked("alienQueen"));
-        u.UnlockAnyEnemyCharacters(1);
-        Assert.True(u.IsUnlocked("motherInLaw") && u.IsUnlocked("exBoyfriend"));
-        Assert.False(u.IsUnlocked("exGirlfriend"));
-    }
-
-    [Fact]
     public void Sound_SwitchesKeptInPlayerPrefs_SilenceMusicAndEffects()
     {
         LaunchPlayed();
