@@ -35,8 +35,6 @@ namespace SimpleJSON
 
         public static bool operator ==(JSONNode a, object b) { return (IsNull(a) && IsNull(b)) || ReferenceEquals(a, b); }
         public static bool operator !=(JSONNode a, object b) { return !(a == b); }
-        public override bool Equals(object obj) { return this == obj; }
-        public override int GetHashCode() { return base.GetHashCode(); }
 
         private static bool IsNull(object o) { return o is null || o is JSONMissing; }
 

@@ -10,22 +10,18 @@ namespace UnityEngine
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_Mute;
-        bool playing;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = value; }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
-        public bool isPlaying => playing;
 
         public void Play()
         {
-            playing = true;
             if (!m_Mute) EngineHost.Played.Add(m_Clip);
         }
 
-        public void Stop() => playing = false;
+        public void Stop() { }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {

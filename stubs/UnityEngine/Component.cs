@@ -8,11 +8,8 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -30,8 +27,6 @@ namespace UnityEngine
                 Engine.RefreshComponent(this);
             }
         }
-
-        public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
     }
 
     public class Collider : Component
@@ -51,12 +46,6 @@ namespace UnityEngine
         {
             var d = position - transform.position;
             return new Vector3(d.x * Unit + Screen.width / 2f, d.y * Unit + Screen.height / 2f, d.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            var c = transform.position;
-            return new Vector3(c.x + (position.x - Screen.width / 2f) / Unit, c.y + (position.y - Screen.height / 2f) / Unit, c.z + position.z);
         }
     }
 }

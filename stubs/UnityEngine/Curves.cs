@@ -28,10 +28,6 @@ namespace UnityEngine
             set { list.Clear(); foreach (var k in value) AddKey(k); }
         }
 
-        public int length => list.Count;
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
         public int AddKey(Keyframe key)
         {
             int i = list.FindIndex(k => k.time > key.time);
@@ -51,14 +47,5 @@ namespace UnityEngine
             return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
                  + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * dt * b.inTangent;
         }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }
 }

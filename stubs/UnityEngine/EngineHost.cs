@@ -63,9 +63,6 @@ namespace UnityEngine
         /// <summary>The scene's root objects (active or not), in creation order.</summary>
         public static List<GameObject> SceneRoots => new List<GameObject>(Engine.roots);
 
-        /// <summary>True for objects built by an asset builder (out of the scene).</summary>
-        public static bool IsAsset(GameObject go) => go.isAsset;
-
         /// <summary>Clips played by AudioSources, in order.</summary>
         public static readonly List<AudioClip> Played = new List<AudioClip>();
     }
@@ -157,7 +154,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, root = routine, method = method };
+            var co = new Coroutine { owner = mb, method = method };
             co.stack.Push(routine);
             mb.routines.Add(co);
             coroutines.Add(co);
@@ -316,7 +313,7 @@ namespace UnityEngine
         internal static void LoadSceneNow(string name)
         {
             foreach (var root in roots.ToArray())
-                if (!root.dontDestroy) DestroyObject(root);
+                DestroyObject(root);
             DestroyQueued();
             activeScene = name;
             if (sceneBuilders.TryGetValue(name, out var builder)) builder();

@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName) => StartByName(methodName, new object[0]);
 
-        public Coroutine StartCoroutine(string methodName, object value) => StartByName(methodName, new[] { value });
-
         Coroutine StartByName(string methodName, object[] args)
         {
             var m = Engine.FindMethod(GetType(), methodName, args.Length);
@@ -28,30 +26,9 @@ namespace UnityEngine
             foreach (var co in routines.ToArray()) if (co.method == methodName) Engine.Stop(co);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in routines.ToArray()) if (co.root == routine) Engine.Stop(co);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this) Engine.Stop(routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var co in routines.ToArray()) Engine.Stop(co);
-        }
-
         /// <summary>Calls the named method (public or private) after time seconds.</summary>
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, at = Time.time + time });
-
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.target, this));
-
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
-
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName);
     }
 
     public class YieldInstruction { }
@@ -59,7 +36,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;

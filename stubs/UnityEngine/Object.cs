@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Object (name, Instantiate, Destroy, DontDestroyOnLoad, destroyed == null) and the serialization attributes.
+// Stands in for UnityEngine.Object (name, Instantiate, Destroy, destroyed == null) and the serialization attributes.
 using System;
 
 namespace UnityEngine
@@ -24,20 +24,12 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => !IsNull(o);
-
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original);
 
         /// <summary>Queued: acts at the end of the frame (OnDisable, OnDestroy, children too).</summary>
         public static void Destroy(Object obj) => Engine.QueueDestroy(obj);
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            var go = target as GameObject ?? (target as Component)?.go;
-            go.transform.root.gameObject.dontDestroy = true;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -49,7 +41,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 }

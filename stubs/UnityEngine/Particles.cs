@@ -12,19 +12,13 @@ namespace UnityEngine
         [SerializeField] bool m_EmissionEnabled = true;
         [SerializeField] Color m_StartColor = Color.white;
         [SerializeField] float m_StartSize = 1f;
-        [SerializeField] bool m_PlayOnAwake = true;
-        bool playing;
 
         public EmissionModule emission => new EmissionModule { system = this };
         public Color startColor { get => m_StartColor; set => m_StartColor = value; }
         public float startSize { get => m_StartSize; set => m_StartSize = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         /// <summary>Particles emitted so far (Emit calls).</summary>
         public int emitted { get; private set; }
-        public bool isPlaying => playing;
 
         public void Emit(int count) => emitted += count;
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine
         public static float value => (float)rng.NextDouble();
         /// <summary>max exclusive.</summary>
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        public static float Range(float min, float max) => min + (max - min) * (float)rng.NextDouble();
     }
 
     public static class Application
@@ -59,7 +58,6 @@ namespace UnityEngine
         public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
     }
 
     /// <summary>Ints, floats and strings; Save() writes them as JSON to EngineHost.PrefsFile.</summary>
@@ -75,12 +73,9 @@ namespace UnityEngine
         internal static Data data = new Data();
 
         public static void SetInt(string key, int value) { DeleteKey(key); data.ints[key] = value; }
-        public static void SetFloat(string key, float value) { DeleteKey(key); data.floats[key] = value; }
         public static void SetString(string key, string value) { DeleteKey(key); data.strings[key] = value; }
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => data.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => data.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => data.strings.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => data.ints.ContainsKey(key) || data.floats.ContainsKey(key) || data.strings.ContainsKey(key);
@@ -105,8 +100,6 @@ namespace UnityEngine
     /// <summary>Host-registered assets (built once, out of the scene), or TextAssets from EngineHost.ResourcesFolder.</summary>
     public static class Resources
     {
-        public static Object Load(string path) => Load<Object>(path);
-
         public static T Load<T>(string path) where T : Object
         {
             var asset = Engine.LoadAsset(path);
@@ -131,7 +124,6 @@ namespace UnityEngine
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public override string ToString() => text;
     }
 
     public class Texture : Object { }

@@ -36,12 +36,9 @@ namespace UnityEngine
         /// <summary>Setting it keeps the world position, rotation and scale.</summary>
         public Transform parent { get => parentRef; set => SetParent(value, true); }
 
-        public Transform root => parentRef is null ? this : parentRef.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-
-        public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
