@@ -9,7 +9,6 @@ namespace UnityEngine
         [SerializeField] float m_Volume = 1f;
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
-        [SerializeField] bool m_Mute;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = value; }
@@ -18,14 +17,15 @@ namespace UnityEngine
 
         public void Play()
         {
-            if (!m_Mute) EngineHost.Played.Add(m_Clip);
+            EngineHost.Played.Add(m_Clip);
         }
 
+        // Nothing keeps sounding on the stand-in's device, so there is nothing to silence.
         public void Stop() { }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
-            if (!m_Mute) EngineHost.Played.Add(clip);
+            EngineHost.Played.Add(clip);
         }
     }
 }

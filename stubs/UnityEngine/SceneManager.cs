@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.SceneManagement: LoadScene clears the scene (but DontDestroyOnLoad roots) and runs the host's builder.
+// Stands in for UnityEngine.SceneManagement: LoadScene clears the scene and runs the host's builder.
 namespace UnityEngine.SceneManagement
 {
     public struct Scene

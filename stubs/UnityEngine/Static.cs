@@ -60,13 +60,12 @@ namespace UnityEngine
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     }
 
-    /// <summary>Ints, floats and strings; Save() writes them as JSON to EngineHost.PrefsFile.</summary>
+    /// <summary>Ints and strings (all the game keeps); Save() writes them as JSON to EngineHost.PrefsFile.</summary>
     public static class PlayerPrefs
     {
         internal sealed class Data
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -78,12 +77,11 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) => data.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => data.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => data.ints.ContainsKey(key) || data.floats.ContainsKey(key) || data.strings.ContainsKey(key);
+        public static bool HasKey(string key) => data.ints.ContainsKey(key) || data.strings.ContainsKey(key);
 
         public static void DeleteKey(string key)
         {
             data.ints.Remove(key);
-            data.floats.Remove(key);
             data.strings.Remove(key);
         }
 
