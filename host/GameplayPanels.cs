@@ -22,7 +22,9 @@ public static class GameplayPanels
         sb.BoostsPrices = new[] { 15, 20, 25, 30 };
         sb.InflationAmount = 5f;
         Set(sb, "MovesLabel", Go("MovesLabel", moves, typeof(UILabel)).GetComponent<UILabel>());
-        Set(sb, "ScoreLabel", Go("ScoreLabel", top, new Vector3(-200, 0, 0), typeof(UILabel)).GetComponent<UILabel>());
+        UILabel score = Go("ScoreLabel", top, new Vector3(-200, 0, 0), typeof(UILabel)).GetComponent<UILabel>();
+        score.text = "0";
+        Set(sb, "ScoreLabel", score);
         sb.RewardCountLabel = Go("GoldLabel", top, new Vector3(200, 0, 0), typeof(UILabel)).GetComponent<UILabel>();
 
         GameObject target = Go("TargetPanel", top, typeof(UIWidget));

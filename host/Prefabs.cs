@@ -45,7 +45,7 @@ public static class Prefabs
         Popup("SettingsPopup", typeof(SettingsPopup), Settings);
         Popup("RestoreProgressPopup", typeof(RestoreProgressPopup), null);
         Popup("CloudRestorePopup", typeof(CloudRestorePopup), null);
-        Popup("ConfirmationPopup", typeof(ConfirmationPopup), null);
+        Popup("ConfirmationPopup", typeof(ConfirmationPopup), Confirmation);
         Popup("CollectionPopup", typeof(CollectionPopup), Collection);
         Popup("ResultsPopup", typeof(ResultsPopup), Results);
         Popup("SlotsPopup", typeof(SlotsPopup), Slots);
@@ -264,9 +264,21 @@ public static class Prefabs
         GameObject buttons = Go("ResultsButtons", results.gameObject, typeof(UIWidget));
         GameObject divorce = Go("DivorceButton", buttons, typeof(UISprite), typeof(BoxCollider), typeof(UIButton));
         Set(results, "DivorceButton", divorce);
+        GameObject ads = Field(results, "AdsButtons", typeof(UIWidget));
+        Set(results, "EarnButton", SceneBuilder.Button(ads, "EarnButton", new Vector3(-120, 0, 0)));
+        Set(results, "NoThanksButton", SceneBuilder.Button(ads, "NoThanksButton", new Vector3(120, 0, 0)));
+        Set(results, "EarnPositionCurve", EarnPosition());
+        Set(results, "EarnedCoinsAmount", Go("EarnedCoinsAmount", Field(results, "EarnMsgBox", typeof(UISprite)), typeof(UILabel)).GetComponent<UILabel>());
+        GameObject boxes = Field(results, "ResultBoxes", typeof(UISprite));
+        foreach (string l in new[] { "ScoreLabel", "BestScoreLabel", "RewardLabel", "GoldCountLabel", "GoldNextPrizeLabel" })
+            Set(results, l, Go(l, boxes, typeof(UILabel)).GetComponent<UILabel>());
+        Set(results, "LeaderboardsButton", SceneBuilder.Button(Field(results, "Leaderboard", typeof(UISprite)), "LeaderboardsButton", Vector3.zero));
         Field(results, "NewBestStamp", typeof(UISprite)).GetComponent<UISprite>().alpha = 0f;
         Field(results, "RewardStampRight", typeof(UISprite)).SetActive(false);
     }
+
+    /// <summary>A reward card's rise from below the screen to above it (-750 to 750): it stops in the middle a while.</summary>
+    static AnimationCurve EarnPosition() => SceneBuilder.Curve(0, 0, 0.2f, 0.5f, 0.8f, 0.5f, 1, 1);
 
     static void Slots(Component slots)
     {
@@ -276,9 +288,31 @@ public static class Prefabs
         for (int i = 0; i < 3; i++) highlighters[i] = Go("IconHighlighter" + i, node, typeof(UISprite));
         Set(slots, "IconHighlighters", highlighters);
         Set(slots, "TokensCountLabels", new[] { Go("TokensCountLabel", node, typeof(UILabel)).GetComponent<UILabel>() });
+        UIButton extra = SceneBuilder.Button(slots.gameObject, "ExtraSpinButton", Vector3.zero);
+        extra.gameObject.SetActive(false);
+        Set(slots, "ExtraSpinButton", extra);
         GameObject rewarder = Go("Rewarder", slots.gameObject);
-        Set(slots, "Rewarder", Add<Rewarder>(rewarder));
+        Rewarder r = Add<Rewarder>(rewarder);
+        Set(slots, "Rewarder", r);
+        GameObject card = Field(r, "Animator", typeof(UISprite));
+        Set(r, "EarnPositionCurve", EarnPosition());
+        foreach (string f in new[] { "EarnMsgBox", "EarnMsgBoxBorder", "RewardIcon", "RewardGlow" }) Set(r, f, Go(f, card, typeof(UISprite)).GetComponent<UISprite>());
+        foreach (string f in new[] { "titleLabel", "rewardAmountLabel" }) Set(r, f, Go(f, card, typeof(UILabel)).GetComponent<UILabel>());
+        card.SetActive(false);
         rewarder.SetActive(false);
+    }
+
+    /// <summary>After a paid purchase: the collect button moves with the node; the double or the coin pack is shown as bought.</summary>
+    static void Confirmation(Component c)
+    {
+        GameObject node = Field(c, "AnimatorNode", typeof(UIWidget));
+        UIButton collect = SceneBuilder.Button(node, "CollectButton", new Vector3(0, -400, 0));
+        Set(c, "CollectButton", collect);
+        Set(c, "CollectButtonLabels", new[] { Go("CollectButtonLabel", collect.gameObject, typeof(UILabel)).GetComponent<UILabel>() });
+        GameObject double2x = Go("Multiplier2x", node, typeof(UISprite));
+        GameObject pack = Go("CoinPackage", node, typeof(UISprite));
+        Set(c, "CoinPackageAmountLabels", new[] { Go("CoinPackageAmountLabel", pack, typeof(UILabel)).GetComponent<UILabel>() });
+        foreach (GameObject go in new[] { double2x, pack }) { Set(c, go.name, go); go.SetActive(false); }
     }
 
     static void Tutorial(Component tutorial)

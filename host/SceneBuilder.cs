@@ -179,7 +179,10 @@ public static class SceneBuilder
         GameObject icon = Go("CollectionObj", collection, typeof(UISprite));
         icon.SetActive(false);
         Set(cfx, "CollectionObj", icon);
-        Add<PromptMsg>(Go("PromptMsg", main.gameObject));
+        PromptMsg prompt = Add<PromptMsg>(Go("PromptMsg", main.gameObject));
+        GameObject messageBox = Field(prompt, "MessageBox", typeof(UISprite));
+        Set(prompt, "MessageLabel", Go("MessageLabel", messageBox, typeof(UILabel)).GetComponent<UILabel>());
+        messageBox.SetActive(false);
     }
 
     static void BuildMsgBox(MsgBox box)
@@ -188,17 +191,24 @@ public static class SceneBuilder
         GameObject msg = Field(box, "MsgSwitch", typeof(UIWidget));
         GameObject none = Field(box, "NoRewardSwitch", typeof(UIWidget));
         GameObject shuffle = Field(box, "ReshuffleSwitch", typeof(UIWidget));
-        Set(box, "LevelCompletedLabel", Go("LevelCompletedLabel", bg, typeof(UILabel)).GetComponent<UILabel>());
+        Set(box, "LevelCompletedLabel", Go("LevelCompletedLabel", msg, typeof(UILabel)).GetComponent<UILabel>());
         Set(box, "LevelRewardBonus", Go("LevelRewardBonus", bg, new Vector3(0, -60, 0), typeof(UILabel)).GetComponent<UILabel>());
         Set(box, "LevelCompletedLabel2", Go("LevelCompletedLabel2", none, typeof(UILabel)).GetComponent<UILabel>());
         Set(box, "LevelBonusMultiplier", Go("LevelBonusMultiplier", msg, new Vector3(0, -120, 0), typeof(UILabel)).GetComponent<UILabel>());
         Set(box, "RewardsCountLabel", Go("RewardsCountLabel", msg, new Vector3(0, -180, 0), typeof(UILabel)).GetComponent<UILabel>());
-        Set(box, "MovesLeftText", Go("MovesLeftText", msg, new Vector3(0, 60, 0), typeof(UILabel)));
-        Set(box, "RewardsText", Go("RewardsText", msg, new Vector3(0, -180, 0), typeof(UILabel)));
+        GameObject movesText = Go("MovesLeftText", msg, new Vector3(0, 60, 0), typeof(UILabel));
+        movesText.GetComponent<UILabel>().text = "MOVES LEFT";
+        Set(box, "MovesLeftText", movesText);
+        GameObject rewardsText = Go("RewardsText", msg, new Vector3(0, -180, 0), typeof(UILabel));
+        rewardsText.GetComponent<UILabel>().text = "REWARD";
+        rewardsText.SetActive(false);
+        Set(box, "RewardsText", rewardsText);
         Set(box, "HeartSlot", Go("HeartSlot", msg, typeof(UISprite)));
         GameObject heart = Go("HeartPrizeIcon", msg, typeof(UISprite), typeof(HeartGlower));
         Set(box, "HeartPrizeIcon", heart);
-        Set(box, "ShuffleSubtitle", Go("ShuffleSubtitle", shuffle, typeof(UILabel)).GetComponent<UILabel>());
+        UILabel subtitle = Go("ShuffleSubtitle", shuffle, typeof(UILabel)).GetComponent<UILabel>();
+        subtitle.text = "NO MORE MOVES";
+        Set(box, "ShuffleSubtitle", subtitle);
     }
 
     static void BuildRunner(GameObject ui)
@@ -221,6 +231,9 @@ public static class SceneBuilder
         GameObject brawler = Go("Brawler", runner, typeof(ParticleSystem));
         brawler.SetActive(false);
         Set(cm, "brawler", brawler);
+        GameObject title = Field(cm, "NextLevelLabel", typeof(UILabel));
+        foreach (string f in new[] { "NextLevelLabelShadow", "NextSubLevelLabel" }) Set(cm, f, Go(f, title, typeof(UILabel)).GetComponent<UILabel>());
+        title.SetActive(false);
         GameObject ropes = Field(cm, "StampedeRopes", typeof(UISprite));
         ropes.SetActive(false);
 

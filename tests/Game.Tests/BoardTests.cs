@@ -57,6 +57,7 @@ public class BoardTests : GameTest
         Assert.DoesNotContain("PlayButtonLabel", screen);
         Assert.Contains("TargetLabel=40", screen);
         Assert.Contains("MovesLabel=15", screen);
+        Assert.Contains("ScoreLabel=0", screen);
         Assert.Equal(6, Regex.Matches(screen, @"^ r\d:( \d+:[GSBP][^ ]*){6}$", RegexOptions.Multiline).Count);
         Assert.NotNull(Find<Transform>("HeroHorizontalAnimator").GetComponentInChildren<Character>());
         Assert.Equal(2, Profile.TimesPlayed);
@@ -299,7 +300,9 @@ public class BoardTests : GameTest
     {
         Play();
         SetBoard();
-        TapTile(0, 8);
+        TapTile(0, 2);
+        Assert.Contains("ShuffleSubtitle=NO MORE MOVES", Screen());
+        Wait(6);
         int[] v = Values();
         Assert.Equal(Sorted(Enumerable.Range(0, 36).Select(i => i == 0 ? 1 : Calm(i)).ToArray()), Sorted(v));
         Assert.NotEqual(Enumerable.Range(0, 36).Select(i => i == 0 ? 1 : Calm(i)), v);

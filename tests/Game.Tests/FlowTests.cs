@@ -67,6 +67,7 @@ public class FlowTests : GameTest
         Assert.NotNull(GameObject.Find("CAC_014_ExBoyfriend(Clone)"));
         Assert.Equal("Background_01", Field<UITexture>(CharactersManager.Instance, "BG").mainTexture.name);
         Assert.Contains("MovesLabel=15", Screen());
+        Assert.DoesNotContain("NextLevelLabel", Screen());
         Assert.False(SelectionManager.Instance.SelectionIsBlocked);
     }
 
@@ -85,6 +86,8 @@ public class FlowTests : GameTest
         Assert.True(CharactersManager.Instance.FinishedGameIsOver);
         Assert.Null(Find<SlotsPopup>("SlotsPopup"));
         Assert.NotNull(Find<ResultsPopup>("ResultsPopup"));
+        Assert.Contains("<DivorceButton>", Screen());
+        Assert.DoesNotContain("EarnButton", Screen());
         Assert.Equal(ScreenState.CurrentScreen.Results, ScreenState.Instance.Current);
     }
 
@@ -99,6 +102,7 @@ public class FlowTests : GameTest
         Assert.Equal(2, Board.SlotsTokens);
         Assert.Contains("TokensCountLabel=2", Screen());
         Assert.Equal("YOU WON: NEW CHARACTER!", Text(slots, "SubtitleLabel"));
+        Assert.DoesNotContain("[Rewarder]", Screen());
         Assert.All(Field<SlotsItem[]>(slots, "SlotsItems").Skip(3).Take(3), i => Assert.Equal(SlotsItem.SlotTypes.Gift, i.current));
         Assert.Equal(1, Profile.Gifts);
         int coins = Board.RewardCount;
@@ -151,6 +155,7 @@ public class FlowTests : GameTest
     {
         GameOver(() => { Profile.TimesPlayed = 20; Board.SlotsTokens = 1; });
         SlotsPopup slots = Find<SlotsPopup>("SlotsPopup");
+        Assert.DoesNotContain("ExtraSpinButton", Screen());
         UnityEngine.Random.InitState(1);
         Tap("SpinButton", 6);
         Assert.Equal("GAME OVER!", Text(slots, "SubtitleLabel"));
@@ -178,7 +183,11 @@ public class FlowTests : GameTest
         Assert.Equal("40", Text(results, "RewardLabel"));
         Assert.Equal(120, Profile.Gold);
         Tap("LeaderboardsButton", 0);
-        Tap("EarnButton", 9);
+        Tap("EarnButton", 4);
+        Assert.Contains("EarnedCoinsAmount=40", Screen());
+        Wait(5);
+        Assert.DoesNotContain("EarnedCoinsAmount", Screen());
+        Assert.DoesNotContain("EarnButton", Screen());
         Assert.Equal("80", Text(results, "RewardLabel"));
         Assert.Equal(160, Profile.Gold);
         Tap("DivorceButton", 3);

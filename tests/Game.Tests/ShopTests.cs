@@ -56,11 +56,14 @@ public class ShopTests : GameTest
             Tap("StoreButton", 2);
             Tap("BuyMultiplierButton", 2);
             Assert.Equal(2, Profile.GoldMultiplier);
+            Assert.Contains("CollectButtonLabel=COLLECT", Screen());
+            Assert.True(Active("Multiplier2x") && !Active("CoinPackage"));
             Tap("CollectButton", 3);
             Tap("StoreButton", 2);
             Assert.Contains("AmountLabel=5,000", Screen());
             Tap("BuyCoins25kButton", 2);
             Assert.Equal(80 + StorePopup.coinPackages[1], Profile.Gold);
+            Assert.Contains("CoinPackageAmountLabel=25,000", Screen());
             Assert.True(Active("ConfirmationPopup"));
         }
         finally { StoreService.TestPays = false; }
@@ -165,6 +168,20 @@ public class ShopTests : GameTest
         Assert.True(Active("CollectionPopup"));
         Run("tapat 320 500");
         Wait(4);
+    }
+
+    [Fact]
+    public void Gift_WithoutAnAd_SaysSoAWhileAndHidesTheButton()
+    {
+        LaunchPlayed();
+        Tap("CharactersButton", 2);
+        AdsService.TestUnavailable = true;
+        try { Tap("FreeGiftButton", 1); }
+        finally { AdsService.TestUnavailable = false; }
+        Assert.Contains("MessageLabel=Unable to connect", Screen());
+        Assert.False(Active("FreeGiftButton"));
+        Wait(3);
+        Assert.DoesNotContain("MessageLabel", Screen());
     }
 
     [Fact]
