@@ -264,6 +264,8 @@ public static class Prefabs
         GameObject buttons = Go("ResultsButtons", results.gameObject, typeof(UIWidget));
         GameObject divorce = Go("DivorceButton", buttons, typeof(UISprite), typeof(BoxCollider), typeof(UIButton));
         Set(results, "DivorceButton", divorce);
+        // the couple on the cake comes down from above: InterpolateObj does that for objects named "Character"
+        foreach (string side in new[] { "Left", "Right" }) Field(results, "CakeCac" + side).name = "CakeCharacter" + side;
         GameObject ads = Field(results, "AdsButtons", typeof(UIWidget));
         Set(results, "EarnButton", SceneBuilder.Button(ads, "EarnButton", new Vector3(-120, 0, 0)));
         Set(results, "NoThanksButton", SceneBuilder.Button(ads, "NoThanksButton", new Vector3(120, 0, 0)));

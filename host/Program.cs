@@ -39,6 +39,7 @@ public static class Program
     public static void Start(int seed, string prefs, string cloud, string lang)
     {
         EngineHost.Reset();
+        TextScreen.Heard = 0;
         UnityEngine.Random.InitState(seed);
         EngineHost.SetScreen(640, 1136);
         EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -92,8 +93,8 @@ public static class Program
     /// <summary>As NGUI's camera: press, (hold), release and click on the object named.</summary>
     static void Tap(string name, float hold, int n = 0)
     {
-        GameObject go = TextScreen.FindActive(name, n);
-        if (go == null) { Console.WriteLine("! no active object named " + name); return; }
+        GameObject go = TextScreen.FindButton(name, n);
+        if (go == null) { Console.WriteLine("! " + name + " is not on the screen"); return; }
         Collider c = go.GetComponent<Collider>();
         if (c != null && !c.enabled) { Console.WriteLine("! " + name + " is disabled"); return; }
         go.SendMessage("OnPress", true);

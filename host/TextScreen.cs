@@ -1,4 +1,5 @@
-// The screen as text (the host's `show`): screen state, visible labels, the board with screen points, boosts.
+// The screen as text (the host's `show`): screen state, visible labels, buttons and game-set sprites, the characters,
+// the board with screen points, boosts, and the sounds played since the last `show`.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,6 +34,32 @@ public static class TextScreen
         return n > 0 ? found.ElementAtOrDefault(n - 1) : found.LastOrDefault();
     }
 
+    /// <summary>The object of that name that `show` lists as a button: the nth (from 1, in show's order), or the last when n is 0.</summary>
+    public static GameObject FindButton(string name, int n = 0)
+    {
+        List<GameObject> found = All().Where(go => go.name == name && Item(go) is string item && item.StartsWith("<")).ToList();
+        return n > 0 ? found.ElementAtOrDefault(n - 1) : found.LastOrDefault();
+    }
+
+    /// <summary>How `show` lists a visible object: NAME=text for a label, &lt;NAME&gt; for a button, NAME:sprite for a
+    /// sprite the game has named (not the boost buttons' parts); null for what a player can't see.</summary>
+    static string Item(GameObject go)
+    {
+        UILabel label = go.GetComponent<UILabel>();
+        Collider button = go.GetComponent<Collider>();
+        UISprite sprite = go.GetComponent<UISprite>();
+        string item = label != null && label.enabled && !string.IsNullOrEmpty(label.text) ? go.name + "=" + Clean(label.text)
+            : button != null ? "<" + go.name + (button.enabled ? ">" : " off>")
+            : sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName) && Above<UpgradeButton>(go) == null ? go.name + ":" + sprite.spriteName : null;
+        return item != null && Visible(go) ? item : null;
+    }
+
+    static bool Visible(GameObject go) => go.activeInHierarchy && Alpha(go) >= 0.02f && Above<Card>(go) == null
+        && OnScreen(GameObject.Find("Camera").GetComponent<Camera>().WorldToScreenPoint(go.transform.position));
+
+    /// <summary>How many of the sounds played since the start `show` has printed.</summary>
+    public static int Heard;
+
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -41,18 +68,16 @@ public static class TextScreen
         var groups = new List<KeyValuePair<string, List<string>>>();
         foreach (GameObject go in All())
         {
-            UILabel label = go.GetComponent<UILabel>();
-            Collider button = go.GetComponent<Collider>();
-            string item = label != null && label.enabled && !string.IsNullOrEmpty(label.text) ? go.name + "=" + Clean(label.text)
-                : button != null ? "<" + go.name + (button.enabled ? ">" : " off>") : null;
-            if (item == null || !go.activeInHierarchy) continue;
-            if (Alpha(go) < 0.02f || !OnScreen(cam.WorldToScreenPoint(go.transform.position)) || Above<Card>(go) != null) continue;
+            string item = Item(go);
+            if (item == null) continue;
             string group = Group(go);
             int i = groups.FindIndex(g => g.Key == group);
             if (i < 0) { groups.Add(new KeyValuePair<string, List<string>>(group, new List<string>())); i = groups.Count - 1; }
             groups[i].Value.Add(item);
         }
         foreach (var g in groups) sb.AppendLine("[" + g.Key + "] " + string.Join(" | ", g.Value));
+        List<string> cast = All().Where(go => go.GetComponent<Character>() != null && Visible(go)).Select(go => go.name.Replace("(Clone)", "")).ToList();
+        if (cast.Count > 0) sb.AppendLine("characters: " + string.Join(" ", cast));
         Board(sb, cam);
         if (ScoreBoard.Instance != null && GameManager.Instance != null && GameManager.Instance.GameHasStarted)
         {
@@ -61,6 +86,9 @@ public static class TextScreen
             sb.AppendLine();
             sb.AppendLine("moves " + ScoreBoard.Instance.MovesLeft + "  target " + TargetPanel.TargetCount + "  score " + ScoreBoard.Instance.ScoreCount + "  gold " + GameHub.Instance.UserProfile.Gold);
         }
+        if (Heard > EngineHost.Played.Count) Heard = 0;
+        if (Heard < EngineHost.Played.Count) sb.AppendLine("sounds: " + string.Join(" ", EngineHost.Played.Skip(Heard).Select(c => c.name)));
+        Heard = EngineHost.Played.Count;
         return sb.ToString();
     }
 
@@ -69,7 +97,7 @@ public static class TextScreen
         if (GameManager.Instance == null || GameManager.Instance.allTiles == null) return;
         List<Tile> tiles = GameManager.Instance.allTiles.Where(t => t != null && t.Card != null).OrderBy(t => t.PositionInGrid).ToList();
         if (!tiles.Any(t => t.gameObject.activeInHierarchy && t.Card.TileAlpha.alpha > 0.02f)) return;
-        sb.AppendLine("board (G gold, S silver, B blue, P purple; * special +N; # blocked; ~ hint), row 5 on top:");
+        sb.AppendLine("board (G gold, S silver, B blue, P purple; % colour-blind; * special +N; # blocked; ~ hint), row 5 on top:");
         foreach (var row in tiles.GroupBy(t => t.Row).OrderByDescending(r => r.Key))
         {
             sb.Append(" r" + row.Key + ":");
@@ -78,6 +106,7 @@ public static class TextScreen
                 Card c = t.Card;
                 Vector3 p = cam.WorldToScreenPoint(t.transform.position);
                 string v = c.Value >= 0 && c.Value < 5 ? "GSBPX"[c.Value].ToString() : "?";
+                if (Build.Get<UISprite>(c, "CardSymbol").spriteName == "Tile03_ColorBlind") v += "%";
                 if (c.SuperPower > 0) v += "*";
                 if (c.transform.GetChild(0).localEulerAngles.z != 0) v += "~";
                 if (c.Multiplier > 1) v += "+" + (c.Multiplier - 1);

@@ -183,11 +183,14 @@ public class FlowTests : GameTest
         Assert.Equal("40", Text(results, "RewardLabel"));
         Assert.Equal(120, Profile.Gold);
         Tap("LeaderboardsButton", 0);
+        Tap("DivorceButton", 0);
+        Assert.NotNull(Find<ResultsPopup>("ResultsPopup"));
         Tap("EarnButton", 4);
         Assert.Contains("EarnedCoinsAmount=40", Screen());
         Wait(5);
         Assert.DoesNotContain("EarnedCoinsAmount", Screen());
         Assert.DoesNotContain("EarnButton", Screen());
+        Assert.Contains("RewardStampRight:2x", Screen());
         Assert.Equal("80", Text(results, "RewardLabel"));
         Assert.Equal(160, Profile.Gold);
         Tap("DivorceButton", 3);

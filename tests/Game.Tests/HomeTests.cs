@@ -42,7 +42,9 @@ public class HomeTests : GameTest
         Assert.Equal(LevelManager.Instance.LevelsArray[0].NPCprefab.name + "(Clone)", home.Enemy.name);
         Assert.True(Active("Logo"));
         Assert.Equal(-420f, TextScreen.FindActive("PlayButton").transform.localPosition.y, 1);
-        Assert.Contains(EngineHost.Played, c => c.name == "MusicLobby");
+        string screen = Screen();
+        Assert.Contains("characters: " + string.Join(" ", new[] { home.Hero.name, home.Villain.name, home.Enemy.name }).Replace("(Clone)", ""), screen);
+        Assert.Matches("sounds: .*MusicLobby", screen);
         Assert.True(Active("StoreNotification"));
         Assert.False(Active("MultiplierStamp"));
 
@@ -51,7 +53,7 @@ public class HomeTests : GameTest
         Reload();
         Assert.False(Active("StoreNotification"));
         Assert.True(Active("MultiplierStamp"));
-        Assert.Equal("2x", Find<UISprite>("MultiplierStamp").spriteName);
+        Assert.Contains("MultiplierStamp:2x", Screen());
     }
 
     [Fact]
