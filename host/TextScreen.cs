@@ -86,7 +86,6 @@ public static class TextScreen
             sb.AppendLine();
             sb.AppendLine("moves " + ScoreBoard.Instance.MovesLeft + "  target " + TargetPanel.TargetCount + "  score " + ScoreBoard.Instance.ScoreCount + "  gold " + GameHub.Instance.UserProfile.Gold);
         }
-        if (Heard > EngineHost.Played.Count) Heard = 0;
         if (Heard < EngineHost.Played.Count) sb.AppendLine("sounds: " + string.Join(" ", EngineHost.Played.Skip(Heard).Select(c => c.name)));
         Heard = EngineHost.Played.Count;
         return sb.ToString();
