@@ -275,7 +275,9 @@ public static class Prefabs
         foreach (string l in new[] { "ScoreLabel", "BestScoreLabel", "RewardLabel", "GoldCountLabel", "GoldNextPrizeLabel" })
             Set(results, l, Go(l, boxes, typeof(UILabel)).GetComponent<UILabel>());
         Set(results, "LeaderboardsButton", SceneBuilder.Button(Field(results, "Leaderboard", typeof(UISprite)), "LeaderboardsButton", Vector3.zero));
-        Field(results, "NewBestStamp", typeof(UISprite)).GetComponent<UISprite>().alpha = 0f;
+        UISprite stamp = Field(results, "NewBestStamp", typeof(UISprite)).GetComponent<UISprite>();
+        stamp.spriteName = "new_best";
+        stamp.alpha = 0f;
         Field(results, "RewardStampRight", typeof(UISprite)).SetActive(false);
     }
 

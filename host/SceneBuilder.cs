@@ -111,6 +111,7 @@ public static class SceneBuilder
         }
         Set(main, "Triggers", trig);
         GameObject notification = Go("StoreNotification", trig[2], new Vector3(40, 40, 0), typeof(UISprite));
+        notification.GetComponent<UISprite>().spriteName = "notification";
         notification.SetActive(false);
         Set(main, "storeNotification", notification);
         Set(Add<StoreButton>(trig[1]), "notification", notification);

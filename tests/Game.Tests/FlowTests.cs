@@ -180,6 +180,7 @@ public class FlowTests : GameTest
         Assert.Equal(score, Profile.HighScore);
         Assert.Equal(score, GameCenterService.Scores.Last());
         Assert.True(Field<UISprite>(results, "NewBestStamp").alpha > 0.9f);
+        Assert.Contains("NewBestStamp:new_best", Screen());
         Assert.Equal("40", Text(results, "RewardLabel"));
         Assert.Equal(120, Profile.Gold);
         Tap("LeaderboardsButton", 0);

@@ -48,8 +48,11 @@ public class HomeTests : GameTest
         Assert.True(Active("StoreNotification"));
         Assert.False(Active("MultiplierStamp"));
 
-        Tap("StoreButton");
         Profile.GoldMultiplier = 2;
+        Profile.TimesPlayed = 21;
+        Reload();
+        Assert.Contains("StoreNotification:notification", Screen());
+        Tap("StoreButton");
         Reload();
         Assert.False(Active("StoreNotification"));
         Assert.True(Active("MultiplierStamp"));
