@@ -1,4 +1,4 @@
-// The screen as text (the host's `show`): screen state, visible labels, buttons and game-set sprites, the characters,
+// The screen as text (the host's `show`): screen state, visible labels, buttons and sprites with a name, the characters,
 // the board with screen points, boosts, and the sounds played since the last `show`.
 using System;
 using System.Collections.Generic;
@@ -42,7 +42,7 @@ public static class TextScreen
     }
 
     /// <summary>How `show` lists a visible object: NAME=text for a label, &lt;NAME&gt; for a button, NAME:sprite for a
-    /// sprite the game has named (not the boost buttons' parts); null for what a player can't see.</summary>
+    /// sprite with a name (not the boost buttons' parts); null for what a player can't see.</summary>
     static string Item(GameObject go)
     {
         UILabel label = go.GetComponent<UILabel>();
