@@ -195,7 +195,12 @@ public class BoardTests : GameTest
         Tap("PlayButton", 9);
         Assert.Equal("1", Label("ShuffleButton", "ShuffleCountLabel"));
         int[] before = Values();
-        Tap("ShuffleButton", 5);
+        Run("tap ShuffleButton");
+        for (int f = 0; f < 200; f++)
+        {
+            Run("wait 0.0333");
+            Assert.False(Game.RearrangingBoardCounter != 0 && !SelectionManager.Instance.SelectionIsBlocked, "input taken while the tiles shuffle");
+        }
         Assert.Equal("0", Label("ShuffleButton", "ShuffleCountLabel"));
         int[] after = Values();
         Assert.NotEqual(before, after);
@@ -293,6 +298,10 @@ public class BoardTests : GameTest
         Assert.Equal(Enumerable.Range(0, 36).Select(Kept), Values());
         Assert.Equal(15, Board.MovesLeft);
         Assert.False(SelectionManager.Instance.SelectionIsBlocked);
+
+        // back onto the first tile of three keeps it selected, and the chain goes on from it
+        Drag(0.4f, 6, 7, 13, 6, 12);
+        Assert.Equal(new[] { Kept(6) ^ 1, Kept(7), Kept(13), Kept(12) ^ 1 }, new[] { 6, 7, 13, 12 }.Select(i => T(i).CardValue));
     }
 
     [Fact]

@@ -74,7 +74,7 @@ public class SelectionManager : MonoBehaviour {
 			if (tile != SelectedTiles.Last()) {
 				int correctTileIndex = SelectedTiles.IndexOf(tile);
 				if(SelectedTiles.Count>2) {
-					SelectedTiles.RemoveRange(correctTileIndex, SelectedTiles.Count - correctTileIndex);
+					SelectedTiles.RemoveRange(correctTileIndex + 1, SelectedTiles.Count - correctTileIndex - 1);
 				}
 				else SelectedTiles.Remove (SelectedTiles.Last());
 			}
