@@ -220,7 +220,7 @@ public class UserProfile : HubSubsystem, ISaveLoad
         get { return _highestLevel; }
         set
         {
-            GameHub.Instance.UnlocksManager.UnlockAnyEnemyCharacters(HighestLevel);
+            GameHub.Instance.UnlocksManager.UnlockAnyEnemyCharacters(value);
             value = Mathf.Max(value, 0);
             _highestLevel = value;
             Save();

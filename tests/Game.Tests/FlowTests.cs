@@ -63,11 +63,23 @@ public class FlowTests : GameTest
         Assert.Equal(1 * 5 * 12, Board.RewardCount);
         Assert.True(Board.ScoreCount > (score + 10) * 3);
         Assert.Equal(1, Profile.HighestLevel);
-        Assert.True(GameHub.Instance.UnlocksManager.IsUnlocked("motherInLaw"));
+        Assert.True(GameHub.Instance.UnlocksManager.IsUnlocked("motherInLaw") && GameHub.Instance.UnlocksManager.IsUnlocked("exBoyfriend"));
         Assert.NotNull(GameObject.Find("CAC_014_ExBoyfriend(Clone)"));
         Assert.Equal("Background_01", Field<UITexture>(CharactersManager.Instance, "BG").mainTexture.name);
         Assert.Contains("MovesLabel=15", Screen());
         Assert.DoesNotContain("NextLevelLabel", Screen());
+        Assert.False(SelectionManager.Instance.SelectionIsBlocked);
+    }
+
+    [Fact]
+    public void ALevelWithoutItsOwnEnemyBringsThePartnerAndGoesOn()
+    {
+        StartGame();
+        LevelManager.Instance.LevelsArray[1].NPCprefab = null;
+        TargetPanel.TargetCount = 1;
+        Move(17);
+        Assert.Equal(1, LevelManager.Instance.CurrentLevel);
+        Assert.NotNull(GameObject.Find("CAC_002_BrideLady(Clone)"));
         Assert.False(SelectionManager.Instance.SelectionIsBlocked);
     }
 

@@ -170,7 +170,7 @@ public class CharactersManager : MonoBehaviour {
 		Destroy(Enemy.gameObject);
 		
 		//check if this level assigns an npc, if so instantiate that npc, otherwise, instantiate npc from chars db
-		if(LevelManager.Instance.CurrentLevel < LevelManager.Instance.LevelsArray.Length && !(playerName.Contains(LevelCacPrefab.name)) ) {
+		if(LevelManager.Instance.CurrentLevel < LevelManager.Instance.LevelsArray.Length && LevelCacPrefab != null && !(playerName.Contains(LevelCacPrefab.name)) ) {
 			Enemy = Instantiate(LevelCacPrefab) as GameObject;
 		}
 		else {
