@@ -207,6 +207,7 @@ public class ShopTests : GameTest
         LaunchPlayed();
         foreach (string id in Standard) GameHub.Instance.UnlocksManager.AddUnlock(id);
         Profile.Gold = 5000;
+        Profile.Gifts = 1;
         OpenFreeGift();
         Assert.Equal("ALREADY OWNED", Label("UnlockedLabel"));
         Assert.Equal("500", Label("CoinsLabel"));
@@ -214,6 +215,7 @@ public class ShopTests : GameTest
         Tap("CollectButton", 3);
         Assert.NotSame(before, MainScreen.Instance);
         Assert.Equal(5500, Profile.Gold);
+        Assert.Equal(0, Profile.Gifts);
         Assert.Equal(11, GameHub.Instance.UnlocksManager.totalUnlocks);
     }
 

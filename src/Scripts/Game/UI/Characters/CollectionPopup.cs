@@ -201,6 +201,7 @@ public class CollectionPopup : PopupHelper
 				Utils.LocalizeLabel(UnlockedLabel[i], "alreadyowned", "ALREADY OWNED");
 			}
 			repeatedCharacter = true;
+			GameHub.Instance.UserProfile.Gifts--;
 		}	
 
 		string mainCAC = GameHub.Instance.CharacterDB.GetCharacter(_cacData.ID).MainPrefab;
