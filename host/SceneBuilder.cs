@@ -114,7 +114,7 @@ public static class SceneBuilder
         notification.GetComponent<UISprite>().spriteName = "notification";
         notification.SetActive(false);
         Set(main, "storeNotification", notification);
-        Set(Add<StoreButton>(trig[1]), "notification", notification);
+        Set(Add<StoreButton>(trig[2]), "notification", notification);
 
         Set(main, "ScaleCurve", Curve(0, 0, 0.5f, 1, 1, 0));
         Set(main, "LightsOffCurve", Curve(0, 0, 1, 1));

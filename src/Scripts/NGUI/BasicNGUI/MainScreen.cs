@@ -483,7 +483,7 @@ public class MainScreen : PopupHelper
 	
 	public void UpdateStoreButtonVisuals()
 	{
-		Triggers[1].GetComponent<StoreButton>().UpdateButtonVisuals();
+		Triggers[2].GetComponent<StoreButton>().UpdateButtonVisuals();
 	}
 
 }
