@@ -46,7 +46,7 @@ public class SoundManager : MonoBehaviour
         if (!_clips.TryGetValue(clip, out audio))
         {
             audio = Resources.Load<AudioClip>("Sounds/" + clip);
-            if (audio == null) audio = new AudioClip { name = clip.ToString() };
+            if (audio == null) audio = AudioClip.Create(clip.ToString(), 1, 1, 44100, false);
             _clips[clip] = audio;
         }
         return audio;

@@ -1,7 +1,14 @@
 // Stands in for UnityEngine.AudioClip and AudioSource: records what plays in EngineHost.Played.
 namespace UnityEngine
 {
-    public class AudioClip : Object { }
+    public class AudioClip : Object
+    {
+        AudioClip() { }
+
+        /// <summary>A blank clip of that name: the stand-in has no samples to hold.</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name };
+    }
 
     public class AudioSource : Behaviour
     {
