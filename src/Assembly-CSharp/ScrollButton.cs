@@ -101,7 +101,7 @@ public class ScrollButton : MonoBehaviour
 
     private void UpdateAcceleration()
     {
-        if (_holdDownInterval > holdDownIntervalMinimum + holdDownIntervalAcceleration)
+        if (_holdDownInterval > holdDownIntervalMinimum - holdDownIntervalAcceleration)
         {
             _holdDownInterval += holdDownIntervalAcceleration;
         }

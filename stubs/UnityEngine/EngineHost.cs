@@ -200,7 +200,7 @@ namespace UnityEngine
             co.owner.routines.Remove(co);
         }
 
-        static void StopAll(MonoBehaviour mb)
+        internal static void StopAll(MonoBehaviour mb)
         {
             foreach (var co in mb.routines.ToArray()) Stop(co);
         }

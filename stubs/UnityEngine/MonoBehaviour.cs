@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.MonoBehaviour (coroutines, Invoke), Coroutine, YieldInstruction and WaitForSeconds.
+// Stands in for UnityEngine.MonoBehaviour (coroutines, Invoke, CancelInvoke), Coroutine, YieldInstruction and WaitForSeconds.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -26,9 +26,15 @@ namespace UnityEngine
             foreach (var co in routines.ToArray()) if (co.method == methodName) Engine.Stop(co);
         }
 
+        public void StopAllCoroutines() => Engine.StopAll(this);
+
         /// <summary>Calls the named method (public or private) after time seconds.</summary>
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, at = Time.time + time });
+
+        /// <summary>Drops the pending Invokes of the named method on this behaviour.</summary>
+        public void CancelInvoke(string methodName) =>
+            Engine.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
     }
 
     public class YieldInstruction { }

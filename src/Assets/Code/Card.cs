@@ -524,6 +524,7 @@ public class Card : MonoBehaviour {
         Multiplier -= 1;
         if (Multiplier > 1) {
             MultiplierLabel.text = "+" + (Multiplier - 1).ToString();
+            MultiplierLabelSingle.text = MultiplierLabel.text;
         }
         else {
             myRespectiveTile.Activated = false;

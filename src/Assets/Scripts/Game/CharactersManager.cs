@@ -109,6 +109,8 @@ public class CharactersManager : MonoBehaviour {
 			}
 			t = 0;
 			seconds = savedsecs;
+			currentBGcolor = BgDarkColor;
+			scrollCurrentSpeed = _scrollSlow;
 		}
 		
 		while( t <=1) {

@@ -293,12 +293,13 @@ public class MsgBox : MonoBehaviour
         TweenAlpha.Begin(RewardsText, 0.4f, 1f);
 
 
-        for(var i = 0; i < reward; i++)
+        var step = Mathf.Max(1, reward / 30);
+        for(var i = 0; i < reward; i += step)
         {
             SoundManager.Instance.PlaySfx(SoundManager.Clips.ButtonTiny, false, SoundManager.Sources.SFX);
 
-            RewardsCountLabel.text = "+" + (i + 1);
-            yield return new WaitForSeconds(1f / reward);
+            RewardsCountLabel.text = "+" + Mathf.Min(i + step, reward);
+            yield return new WaitForSeconds((float)step / reward);
         }
 
         SoundManager.Instance.PlaySfx(SoundManager.Clips.TileCollection, false, SoundManager.Sources.SFX);

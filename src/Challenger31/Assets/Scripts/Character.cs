@@ -196,6 +196,7 @@ public class Character : MonoBehaviour {
 			LeftArmTweenRot.enabled = true;
 			if (!withDelay)
 				LeftArmTweenRot.delay = 0;
+			else LeftArmTweenRot.delay = WavingArmsDuration * 0.3f;
 		}
 
 

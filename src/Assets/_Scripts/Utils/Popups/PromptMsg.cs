@@ -28,6 +28,7 @@ public class PromptMsg : MonoBehaviour
             Utils.LocalizeLabel(MessageLabel, key, content);
         }
 
+        StopAllCoroutines();
         StartCoroutine(AnimatePopup(duration));
     }
 

@@ -61,6 +61,7 @@ public class CharacterSelectItem : MonoBehaviour
 				//delay the hiding/showing of the lock icon so that the item is less conflicting
 				if (isFocused)
 				{
+					CancelInvoke("HideLockIcon");
 					ToggleLockIcon(0);
 				}
 				else
