@@ -172,7 +172,8 @@ public static class Build
 
     static bool IsRef(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 
-    static bool IsPlain(Type t) => t.IsClass && t.Assembly == Game && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
+    static bool IsPlain(Type t) => t.IsClass && t.Assembly == Game && t.IsDefined(typeof(SerializableAttribute), false)
+        && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
 
     /// <summary>
     /// A blank child for the field: a GameObject gets a bare widget; a button gets a sprite and a collider and sits
