@@ -20,16 +20,15 @@ public class GameBoard : MonoBehaviour {
     public void SetupBoard () {
         CalculateResizeScale();
         Camera mainCam = GameObject.Find("Camera").GetComponent<Camera>();
-        string n = "Grid";
-        GameObject gridObject = new GameObject(n);
+        GameObject gridObject = new GameObject("Grid");
         gridObject.transform.parent = transform;
         gridObject.transform.localScale = Vector3.one;
         _grid = gridObject.AddComponent<Grid>();
         _grid.Init(GridSize, GridSize, tileGap, tileGap);
         _grid.transform.localPosition = new Vector3(-tileGap * ((GridSize - 1f) / 2f), -tileGap * ((GridSize - 1f) / 2f), 0f);
-        GameObject prefab = (GameObject)Resources.Load<GameObject>("Prefabs/Card");
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Card");
         for (int i = 0; i < _grid.Tiles.Length; i++) {
-            GameObject go = (GameObject)Instantiate(prefab);
+            GameObject go = Instantiate(prefab);
             go.name = prefab.name;
             Card c = go.GetComponent<Card>();
             c.Init(_grid.Tiles[i].CardValue);
@@ -40,7 +39,7 @@ public class GameBoard : MonoBehaviour {
     public void CalculateResizeScale ()
     {
         UIRoot uiRoot = NGUITools.GetRoot(gameObject).GetComponent<UIRoot>();
-        ResSizeScale = (float)Screen.height / (float)uiRoot.manualHeight;
+        ResSizeScale = (float)Screen.height / uiRoot.manualHeight;
         Core.Debug.Log("ResSizeScale: " + ResSizeScale);
     }
 }
