@@ -123,10 +123,10 @@ public class Tile : MonoBehaviour {
 
 		clickableSize = (int)(clickableSize * GameBoard.ResSizeScale);
 
-		Vector3 cardName = uicamera.WorldToScreenPoint(transform.position);
+		Vector3 screenPoint = uicamera.WorldToScreenPoint(transform.position);
 
-		Vector2 rect = new Vector2 (cardName.x - clickableSize/2, cardName.y - clickableSize/2);
-		clickableArea = new Rect(rect, new Vector2(clickableSize, clickableSize));
+		Vector2 corner = new Vector2 (screenPoint.x - clickableSize/2, screenPoint.y - clickableSize/2);
+		clickableArea = new Rect(corner, new Vector2(clickableSize, clickableSize));
 	}
 
 	
