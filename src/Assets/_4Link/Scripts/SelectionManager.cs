@@ -152,7 +152,6 @@ public class SelectionManager : MonoBehaviour {
 	}
 
 	public float SelectionPitch() {
-		float pitch= 0.5f +(float)SelectedTiles.Count / (float)10f;
-		return pitch;
+		return 0.5f + SelectedTiles.Count / 10f;
 	}
 }
