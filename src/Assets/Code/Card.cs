@@ -532,7 +532,7 @@ public class Card : MonoBehaviour {
             animateTileOut = true;
         }
         Vector3 halfScale = new Vector3(0.5f, 0.5f, 1f);
-        Vector3 stuffedScale = ScalerSavedScale * 0.8f;
+        Vector3 shrunkScale = ScalerSavedScale * 0.8f;
         Vector3 BulletStartPos = MultiplierBullet.transform.position;
         MultiplierBullet.alpha = 1f;
         float t = 0;
@@ -541,7 +541,7 @@ public class Card : MonoBehaviour {
             t += Time.deltaTime / seconds;
             glow.alpha = Mathf.SmoothStep(1f, 0.5f, t);
             glow.transform.localScale = Vector3.Lerp(halfScale, Vector3.one, Mathf.SmoothStep(0f, 1f, t));
-            Scaler.transform.localScale = Vector3.Lerp(ScalerSavedScale, stuffedScale, PulseCurve.Evaluate(t));
+            Scaler.transform.localScale = Vector3.Lerp(ScalerSavedScale, shrunkScale, PulseCurve.Evaluate(t));
             MultiplierBullet.transform.position = Vector3.Lerp(BulletStartPos, bulletFinalPos, BulletCurve.Evaluate(t));
             if (animateTileOut) {TileAlpha.alpha = Mathfx.Coserp(1f, 0, t);}
             yield return null;
@@ -564,11 +564,11 @@ public class Card : MonoBehaviour {
 
     public IEnumerator AnimateShufflingInOut (bool toTheCenter) {
         Vector3 from = _t.position;
-        int x = 0;
+        int startAlpha = 0;
         Vector3 to;
         if (toTheCenter) {
             to = GameManager.Instance.ShuffleMeetupLocation.position;
-            x = 1;
+            startAlpha = 1;
         }
         else { to = SavedLocation; }
         float t = 0;
@@ -577,10 +577,10 @@ public class Card : MonoBehaviour {
         {
             t += Time.deltaTime / seconds;
             _t.position = Vector3.Lerp(from, to, Mathf.SmoothStep(0, 1, t));
-            TileAlpha.alpha = Mathf.Lerp(x, 1-x, Mathfxx.Easing.EaseInOut(t, Mathfxx.EasingType.Quartic));
+            TileAlpha.alpha = Mathf.Lerp(startAlpha, 1-startAlpha, Mathfxx.Easing.EaseInOut(t, Mathfxx.EasingType.Quartic));
             yield return null;
         }
-        TileAlpha.alpha = 1 - x;
+        TileAlpha.alpha = 1 - startAlpha;
         if (!toTheCenter){
             if (SuperPower > 0) {
                 MultiplierSprite.alpha = 1f;
