@@ -30,12 +30,12 @@ public class CollectionFX : MonoBehaviour {
         CollectionPool = new List<GameObject>();
         for (int i = 0; i < PoolSize; i++)
         {
-            GameObject spawnedSnake = (GameObject)Instantiate(CollectionObj);
-            spawnedSnake.transform.parent = this.gameObject.transform;
-            spawnedSnake.transform.localScale = Vector3.one;
-            spawnedSnake.SetActive(false);
+            GameObject pooledObj = Instantiate(CollectionObj);
+            pooledObj.transform.parent = this.gameObject.transform;
+            pooledObj.transform.localScale = Vector3.one;
+            pooledObj.SetActive(false);
 
-            CollectionPool.Add(spawnedSnake);
+            CollectionPool.Add(pooledObj);
         }
     }
 

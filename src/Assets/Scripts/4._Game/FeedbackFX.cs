@@ -24,12 +24,12 @@ public class FeedbackFX : MonoBehaviour {
         CollectionPool = new List<GameObject>();
         for (int i = 0; i < PoolSize; i++)
         {
-            GameObject spawnedSnake = (GameObject)Instantiate(FeedbackNumberOBJ.gameObject);
-            spawnedSnake.transform.parent = this.gameObject.transform;
-            spawnedSnake.transform.localScale = Vector3.one;
-            spawnedSnake.SetActive(false);
+            GameObject pooledObj = Instantiate(FeedbackNumberOBJ.gameObject);
+            pooledObj.transform.parent = this.gameObject.transform;
+            pooledObj.transform.localScale = Vector3.one;
+            pooledObj.SetActive(false);
 
-            CollectionPool.Add(spawnedSnake);
+            CollectionPool.Add(pooledObj);
         }
     }
 
