@@ -106,14 +106,14 @@ public class SlotsPopup : PopupHelper
         {
             for (int j = 0; j < columns; j++)
             {
-                GameObject gameObject = ((i == 0 && j == 0) ? Resources.Load<GameObject>("Prefabs/UI/Widgets/SlotsItem") : SlotsItems[0].gameObject);
-                GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject);
-                gameObject2.name = string.Format("SlotsItem_{0}_{1}", i, j);
-                gameObject2.transform.parent = SlotsNest;
-                gameObject2.transform.localScale = Vector3.one;
-                SlotsItem component = gameObject2.GetComponent<SlotsItem>();
-                component.Init(i, j, this);
-                SlotsItems[i * columns + j] = component;
+                GameObject template = ((i == 0 && j == 0) ? Resources.Load<GameObject>("Prefabs/UI/Widgets/SlotsItem") : SlotsItems[0].gameObject);
+                GameObject slotObject = UnityEngine.Object.Instantiate(template);
+                slotObject.name = string.Format("SlotsItem_{0}_{1}", i, j);
+                slotObject.transform.parent = SlotsNest;
+                slotObject.transform.localScale = Vector3.one;
+                SlotsItem slot = slotObject.GetComponent<SlotsItem>();
+                slot.Init(i, j, this);
+                SlotsItems[i * columns + j] = slot;
             }
         }
     }
@@ -222,9 +222,9 @@ public class SlotsPopup : PopupHelper
         SoundManager.Instance.PlaySfx(SoundManager.Clips.Selected, false);
         ExtraSpinButton.gameObject.SetActive(extraSpin);
         SpinButton.gameObject.SetActive(!extraSpin);
-        UIButton uIButton = ((!extraSpin) ? SpinButton : ExtraSpinButton);
-        uIButton.gameObject.transform.localScale = Vector3.one * 1.2f;
-        TweenScale.Begin(uIButton.gameObject, 0.5f, Vector3.one);
+        UIButton shownButton = ((!extraSpin) ? SpinButton : ExtraSpinButton);
+        shownButton.gameObject.transform.localScale = Vector3.one * 1.2f;
+        TweenScale.Begin(shownButton.gameObject, 0.5f, Vector3.one);
         clicked = false;
         TweenColor.Begin(TopBg.gameObject, 0.8f, TopBgColor);
         TweenAlpha.Begin(SpinButton.gameObject, 0.2f, 1f);
@@ -236,37 +236,37 @@ public class SlotsPopup : PopupHelper
         {
             return SlotsItem.SlotTypes.Gift;
         }
-        float num = UnityEngine.Random.value;
-        float num2 = ((!Fixed) ? winningChance() : 1f);
-        if (num >= 1f - num2)
+        float roll = UnityEngine.Random.value;
+        float winChance = ((!Fixed) ? winningChance() : 1f);
+        if (roll >= 1f - winChance)
         {
-            num = (num - (1f - num2)) * (1f / num2);
-            float num3 = ((!Fixed) ? 0.2f : 0.8f);
-            float num4 = ((!Fixed) ? 0.25f : 0.85f);
-            float num5 = ((!Fixed) ? 0.5f : 0.9f);
-            if (num < num3)
+            roll = (roll - (1f - winChance)) * (1f / winChance);
+            float heartsLimit = ((!Fixed) ? 0.2f : 0.8f);
+            float tokensLimit = ((!Fixed) ? 0.25f : 0.85f);
+            float giftLimit = ((!Fixed) ? 0.5f : 0.9f);
+            if (roll < heartsLimit)
             {
-                num /= num3;
-                int num6 = GameHub.Instance.UserProfile.UpgradeStatus(UpgradesManager.UpgradeTypes.SlotHearts);
-                if (num6 == 0)
+                roll /= heartsLimit;
+                int heartsUpgrade = GameHub.Instance.UserProfile.UpgradeStatus(UpgradesManager.UpgradeTypes.SlotHearts);
+                if (heartsUpgrade == 0)
                 {
                     return SlotsItem.SlotTypes.Heart1;
                 }
-                if (num6 == 1)
+                if (heartsUpgrade == 1)
                 {
-                    if (num < 0.5f)
+                    if (roll < 0.5f)
                     {
                         return SlotsItem.SlotTypes.Heart1;
                     }
                     return SlotsItem.SlotTypes.Heart2;
                 }
-                if (num6 == 2)
+                if (heartsUpgrade == 2)
                 {
-                    if (num < 0.33f)
+                    if (roll < 0.33f)
                     {
                         return SlotsItem.SlotTypes.Heart1;
                     }
-                    if (num < 0.66f)
+                    if (roll < 0.66f)
                     {
                         return SlotsItem.SlotTypes.Heart2;
                     }
@@ -275,7 +275,7 @@ public class SlotsPopup : PopupHelper
             }
             else
             {
-                if (num < num4)
+                if (roll < tokensLimit)
                 {
                     if (Fixed)
                     {
@@ -283,7 +283,7 @@ public class SlotsPopup : PopupHelper
                     }
                     return SlotsItem.SlotTypes.Tokens;
                 }
-                if (num < num5)
+                if (roll < giftLimit)
                 {
                     if (GameHub.Instance.UserProfile.Gifts == 0)
                     {
@@ -291,32 +291,32 @@ public class SlotsPopup : PopupHelper
                     }
                     return SlotsItem.SlotTypes.Coins1;
                 }
-                float num7 = 1f - num5;
-                num = (num - (1f - num7)) * (1f / num7);
-                if (num < 0.2f)
+                float coinsShare = 1f - giftLimit;
+                roll = (roll - (1f - coinsShare)) * (1f / coinsShare);
+                if (roll < 0.2f)
                 {
                     return SlotsItem.SlotTypes.Double;
                 }
-                int num8 = GameHub.Instance.UserProfile.UpgradeStatus(UpgradesManager.UpgradeTypes.SlotCoins);
-                if (num8 == 0)
+                int coinsUpgrade = GameHub.Instance.UserProfile.UpgradeStatus(UpgradesManager.UpgradeTypes.SlotCoins);
+                if (coinsUpgrade == 0)
                 {
                     return SlotsItem.SlotTypes.Coins1;
                 }
-                if (num8 == 1)
+                if (coinsUpgrade == 1)
                 {
-                    if (num < 0.6f)
+                    if (roll < 0.6f)
                     {
                         return SlotsItem.SlotTypes.Coins1;
                     }
                     return SlotsItem.SlotTypes.Coins2;
                 }
-                if (num8 == 2)
+                if (coinsUpgrade == 2)
                 {
-                    if (num < 0.46f)
+                    if (roll < 0.46f)
                     {
                         return SlotsItem.SlotTypes.Coins1;
                     }
-                    if (num < 0.75f)
+                    if (roll < 0.75f)
                     {
                         return SlotsItem.SlotTypes.Coins2;
                     }
@@ -352,7 +352,7 @@ public class SlotsPopup : PopupHelper
         {
             for (int j = 0; j < SlotsItems.Length; j++)
             {
-                SlotsItem.SlotTypes type2 = type;
+                SlotsItem.SlotTypes itemType = type;
                 if (SlotsItems[j].Column != i)
                 {
                     continue;
@@ -361,7 +361,7 @@ public class SlotsPopup : PopupHelper
                 {
                     if (SlotsItems[j].Row != 1)
                     {
-                        type2 = SlotsItem.SlotTypes.Randomize;
+                        itemType = SlotsItem.SlotTypes.Randomize;
                     }
                 }
                 else if (j == 5)
@@ -369,11 +369,11 @@ public class SlotsPopup : PopupHelper
                     do
                     {
                         SlotsItems[5].current = (SlotsItem.SlotTypes)SlotsItems[j].NextType();
-                        type2 = SlotsItems[5].current;
+                        itemType = SlotsItems[5].current;
                     }
-                    while (SlotsItems[4].current == type2 && SlotsItems[3].current == type2);
+                    while (SlotsItems[4].current == itemType && SlotsItems[3].current == itemType);
                 }
-                SlotsItems[j].SetSlotType(type2);
+                SlotsItems[j].SetSlotType(itemType);
             }
         }
         UpdateSubtitle("spinning");
@@ -395,30 +395,30 @@ public class SlotsPopup : PopupHelper
         if (jackpot)
         {
             key = type.ToString();
-            string text = "YOU WON: ";
+            string message = "YOU WON: ";
             switch (type)
             {
                 case SlotsItem.SlotTypes.Coins1:
                 case SlotsItem.SlotTypes.Coins2:
                 case SlotsItem.SlotTypes.Coins3:
-                    text += "EXTRA COINS!";
+                    message += "EXTRA COINS!";
                     break;
                 case SlotsItem.SlotTypes.Double:
-                    text += "DOUBLE COIN REWARD!";
+                    message += "DOUBLE COIN REWARD!";
                     break;
                 case SlotsItem.SlotTypes.Gift:
-                    text += "NEW CHARACTER!";
+                    message += "NEW CHARACTER!";
                     break;
                 case SlotsItem.SlotTypes.Heart1:
                 case SlotsItem.SlotTypes.Heart2:
                 case SlotsItem.SlotTypes.Heart3:
-                    text += "EXTRA MOVE!";
+                    message += "EXTRA MOVE!";
                     break;
                 case SlotsItem.SlotTypes.Tokens:
-                    text += "MORE TOKENS!";
+                    message += "MORE TOKENS!";
                     break;
             }
-            Core.Utils.LocalizeLabel(SubtitleLabel, key, text);
+            Core.Utils.LocalizeLabel(SubtitleLabel, key, message);
             return;
         }
         if (ScoreBoard.Instance.SlotsTokens > 0)
@@ -433,27 +433,27 @@ public class SlotsPopup : PopupHelper
 
     private void HighlightIcons(bool state = true)
     {
-        SlotsItem.SlotTypes slotTypes = SlotsItems[3].current;
-        Color white = Color.white;
-        switch (slotTypes)
+        SlotsItem.SlotTypes wonType = SlotsItems[3].current;
+        Color highlightColor = Color.white;
+        switch (wonType)
         {
             case SlotsItem.SlotTypes.Double:
             case SlotsItem.SlotTypes.Coins1:
             case SlotsItem.SlotTypes.Coins2:
             case SlotsItem.SlotTypes.Coins3:
-                white = ColorList.Instance.ColorBucket[1];
+                highlightColor = ColorList.Instance.ColorBucket[1];
                 break;
             case SlotsItem.SlotTypes.Heart1:
             case SlotsItem.SlotTypes.Heart2:
             case SlotsItem.SlotTypes.Heart3:
             case SlotsItem.SlotTypes.Gift:
-                white = ColorList.Instance.ColorBucket[0];
+                highlightColor = ColorList.Instance.ColorBucket[0];
                 break;
         }
         for (int i = 0; i < IconHighlighters.Length; i++)
         {
             IconHighlighters[i].transform.position = SlotsItems[3 + i].transform.position;
-            IconHighlighters[i].GetComponent<UISprite>().color = white;
+            IconHighlighters[i].GetComponent<UISprite>().color = highlightColor;
             TweenScale tweenScale = TweenScale.Begin(SlotsItems[3 + i].gameObject, 0.3f, Vector3.one * 1.25f);
             tweenScale.animationCurve = AnimationCurvesList.Instance.Slots;
             tweenScale.style = UITweener.Style.Loop;
@@ -463,15 +463,15 @@ public class SlotsPopup : PopupHelper
 
     public void FinishSpin()
     {
-        Color color = TopBg.color;
-        Color color2 = ((!jackpot) ? ColorList.Instance.ColorBucket[0] : new Color(59f / 255f, 89f / 255f, 99f / 255f, 1f));
-        TopBg.color = color2;
+        Color topColor = TopBg.color;
+        Color flashColor = ((!jackpot) ? ColorList.Instance.ColorBucket[0] : new Color(59f / 255f, 89f / 255f, 99f / 255f, 1f));
+        TopBg.color = flashColor;
         float duration = ((!jackpot) ? 2f : 0.2f);
-        TweenColor tweenColor = TweenColor.Begin(TopBg.gameObject, duration, color);
+        TweenColor tweenColor = TweenColor.Begin(TopBg.gameObject, duration, topColor);
         tweenColor.style = UITweener.Style.PingPong;
         SubtitleLabel.color = ((!jackpot) ? new Color(1f, 152f / 255f, 184f / 255f, 1f) : new Color(135f / 255f, 1f, 215f / 255f, 1f));
-        color2 = ((!jackpot) ? ColorList.Instance.ColorBucket[0] : ColorList.Instance.ColorBucket[1]);
-        WinGlow.color = color2;
+        flashColor = ((!jackpot) ? ColorList.Instance.ColorBucket[0] : ColorList.Instance.ColorBucket[1]);
+        WinGlow.color = flashColor;
         duration = ((!jackpot) ? 1.5f : 0.3f);
         TweenAlpha tweenAlpha = TweenAlpha.Begin(WinGlow.gameObject, duration, 0f);
         if (jackpot)
@@ -505,10 +505,10 @@ public class SlotsPopup : PopupHelper
             TweenAlpha.Begin(WinGlow.gameObject, 0.5f, 0f);
             for (int i = 0; i < IconHighlighters.Length; i++)
             {
-                TweenScale component = SlotsItems[3 + i].GetComponent<TweenScale>();
-                if (component != null)
+                TweenScale pulse = SlotsItems[3 + i].GetComponent<TweenScale>();
+                if (pulse != null)
                 {
-                    component.enabled = false;
+                    pulse.enabled = false;
                 }
                 SlotsItems[3 + i].transform.localScale = Vector3.one;
                 IconHighlighters[i].SetActive(false);
@@ -609,30 +609,30 @@ public class SlotsPopup : PopupHelper
 
     private float winningChance()
     {
-        float num = 1f;
+        float chance = 1f;
         int timesPlayed = GameHub.Instance.UserProfile.TimesPlayed;
-        int num2 = GameHub.Instance.UserProfile.UpgradeStatus(UpgradesManager.UpgradeTypes.SlotTokens);
-        if (timesPlayed < 3 && num2 == 0)
+        int tokensUpgrade = GameHub.Instance.UserProfile.UpgradeStatus(UpgradesManager.UpgradeTypes.SlotTokens);
+        if (timesPlayed < 3 && tokensUpgrade == 0)
         {
-            num = 1f;
+            chance = 1f;
         }
-        else if (timesPlayed < 10 && num2 == 0)
+        else if (timesPlayed < 10 && tokensUpgrade == 0)
         {
-            num = 0.7f;
+            chance = 0.7f;
         }
-        else if (num2 == 0)
+        else if (tokensUpgrade == 0)
         {
-            num = 0.5f;
+            chance = 0.5f;
         }
-        else if (num2 > 0)
+        else if (tokensUpgrade > 0)
         {
-            num = (0.5f + (float)num2 / 10f) / (float)num2;
+            chance = (0.5f + (float)tokensUpgrade / 10f) / (float)tokensUpgrade;
         }
         if (jackpotEver)
         {
-            num /= 2f;
+            chance /= 2f;
         }
-        Core.Debug.Log("WINNING CHANCE IS: " + num);
-        return num;
+        Core.Debug.Log("WINNING CHANCE IS: " + chance);
+        return chance;
     }
 }
