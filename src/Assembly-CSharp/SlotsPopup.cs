@@ -129,7 +129,7 @@ public class SlotsPopup : PopupHelper
         {
             int row = SlotsItems[i].Row;
             int column = SlotsItems[i].Column;
-            float timeOffset = (float)row * 0.333f + (float)column * 0.111f;
+            float timeOffset = row * 0.333f + column * 0.111f;
             StartCoroutine(SlotsItems[i].AnimateSlot(timeOffset));
         }
     }
@@ -626,7 +626,7 @@ public class SlotsPopup : PopupHelper
         }
         else if (tokensUpgrade > 0)
         {
-            chance = (0.5f + (float)tokensUpgrade / 10f) / (float)tokensUpgrade;
+            chance = (0.5f + tokensUpgrade / 10f) / tokensUpgrade;
         }
         if (jackpotEver)
         {
