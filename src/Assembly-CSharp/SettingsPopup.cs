@@ -103,8 +103,8 @@ public class SettingsPopup : PopupHelper
 	private void RefreshTranslationButton()
 	{
 		TranslationButton.gameObject.SetActive(LocationManager.Instance.IsLocalized);
-		string text = ((!LocationManager.Instance.IsTranslationAllowed) ? "ENABLE TRANSLATION" : "DISABLE TRANSLATION");
-		Core.Utils.RenameLabelArray(TranslationButtonLabels, text);
+		string caption = ((!LocationManager.Instance.IsTranslationAllowed) ? "ENABLE TRANSLATION" : "DISABLE TRANSLATION");
+		Core.Utils.RenameLabelArray(TranslationButtonLabels, caption);
 	}
 
 	private void OpenTwitter()
