@@ -59,16 +59,16 @@ public class SlotsItem : MonoBehaviour
 		NextTypeCount[x]++;
 		NextTypeCount[x] = NextTypeCount[x] % SlotsPopup.typeQuantity;
 
-		int level = ScoreBoard.Instance.SlotsHeartUpgradeLevel;
-		int level2 = ScoreBoard.Instance.SlotsCoinUpgradeLevel;
+		int heartLevel = ScoreBoard.Instance.SlotsHeartUpgradeLevel;
+		int coinLevel = ScoreBoard.Instance.SlotsCoinUpgradeLevel;
 
-		if (NextTypeCount[x] == 1 && level < 1)						
+		if (NextTypeCount[x] == 1 && heartLevel < 1)						
 			NextTypeCount[x] += 2;
-		else if (NextTypeCount[x] == 2 && level < 2)
+		else if (NextTypeCount[x] == 2 && heartLevel < 2)
 			NextTypeCount[x] += 1;
-		else if (NextTypeCount[x] == 6 && level2 < 1)
+		else if (NextTypeCount[x] == 6 && coinLevel < 1)
 			NextTypeCount[x] += 2;
-		else if (NextTypeCount[x] == 7 && level2 < 2)
+		else if (NextTypeCount[x] == 7 && coinLevel < 2)
 			NextTypeCount[x] += 1;
 
 		NextTypeCount[x] = NextTypeCount[x] % SlotsPopup.typeQuantity;
