@@ -110,15 +110,15 @@ public class CharacterSelectItem : MonoBehaviour
 
 	void UpdateLockability()
 	{
-		var lockd = GameHub.Instance.UnlocksManager.IsUnlocked(_data.ID);
-		checkmark.SetActive(lockd);
+		var unlocked = GameHub.Instance.UnlocksManager.IsUnlocked(_data.ID);
+		checkmark.SetActive(unlocked);
 		
-		padlock.SetActive(!lockd);
+		padlock.SetActive(!unlocked);
 		
 		//make sure the cac's body is tinted if locked, rather than just the UISprites around it
 		if (_cac != null)
 		{
-			if (!lockd)
+			if (!unlocked)
 			{
 				StartCoroutine(_cac.TintCharacter(ColorList.Instance.ColorBucket[2], 0, AnimationCurvesList.Instance.Sinerp));
 			}
@@ -175,13 +175,13 @@ public class CharacterSelectItem : MonoBehaviour
 	{
 		bool unlocked = GameHub.Instance.UnlocksManager.IsUnlocked(_data.ID);
 
-		var cac = Resources.Load<GameObject>("Prefabs/CACs/" + _data.MainPrefab);
+		var cacPrefab = Resources.Load<GameObject>("Prefabs/CACs/" + _data.MainPrefab);
 
-		var _chr = Instantiate(cac) as GameObject;
-		_cac = _chr.GetComponent<Character>();
-		_chr.transform.parent = base.transform;
-		_chr.transform.localScale = Vector3.one;
-		_chr.transform.localPosition = Vector3.zero;
+		var cacObject = Instantiate(cacPrefab) as GameObject;
+		_cac = cacObject.GetComponent<Character>();
+		cacObject.transform.parent = base.transform;
+		cacObject.transform.localScale = Vector3.one;
+		cacObject.transform.localPosition = Vector3.zero;
 		
 		if (!unlocked)
 		{
@@ -213,8 +213,8 @@ public class CharacterSelectItem : MonoBehaviour
 		_cac.gameObject.SetActive(false);
 		
 		//load up the kind of secret character
-		var t = (type == CharacterType.LevelLocked)? "Level" : "Score";
-		var prefab = Resources.Load<GameObject>("Prefabs/SecretCharacter" + t);
+		var kind = (type == CharacterType.LevelLocked)? "Level" : "Score";
+		var prefab = Resources.Load<GameObject>("Prefabs/SecretCharacter" + kind);
 		if (prefab != null)
 		{
 			var secret = Instantiate(prefab) as GameObject;
