@@ -231,7 +231,7 @@ public class CharactersManager : MonoBehaviour {
 			adjustedmoves = premoves;
 		}
 		
-		float percentageOffset = (float)premoves/(float)adjustedmoves;
+		float percentageOffset = (float)premoves/adjustedmoves;
 		int xpos = (int)(-horizontalOffset*percentageOffset - PlayerDistanceOffset);
 
 		Vector3 newpos = new Vector3(xpos, HeroInitialPos.y, 0f);
@@ -358,10 +358,10 @@ public class CharactersManager : MonoBehaviour {
 	
 	void TurnOffEmission(){
 		ParticleSystem.EmissionModule em = brawlerParticles.emission; 
-		ParticleSystem.EmissionModule em2 = brawlerParticlesSub.emission;
+		ParticleSystem.EmissionModule emSub = brawlerParticlesSub.emission;
 			
 		em.enabled = false;
-		em2.enabled = false;	
+		emSub.enabled = false;	
 		
 		dropParticles.SetActive(true);
 	}
@@ -373,10 +373,10 @@ public class CharactersManager : MonoBehaviour {
 	
 	void EnableBrawlerParticles() {
 		ParticleSystem.EmissionModule em = brawlerParticles.emission; 
-		ParticleSystem.EmissionModule em2 = brawlerParticlesSub.emission;
+		ParticleSystem.EmissionModule emSub = brawlerParticlesSub.emission;
 	
 		em.enabled = true;
-		em2.enabled = true;
+		emSub.enabled = true;
 	}
 	
 	IEnumerator SetMeActive(GameObject go, float delay, bool state) {
