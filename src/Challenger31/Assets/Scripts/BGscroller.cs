@@ -25,8 +25,7 @@ public class BGscroller : MonoBehaviour
 	{
 		yield return null; 
 		while(AnimateBG) {
-			Rect _uvRect = new Rect((bg.uvRect.x + ScrollSpeed)%1f,0,2,1);
-			bg.uvRect = _uvRect;		
+			bg.uvRect = new Rect((bg.uvRect.x + ScrollSpeed)%1f,0,2,1);
 			yield return null;
 		}
 		
