@@ -288,9 +288,9 @@ public class UserProfile : HubSubsystem, ISaveLoad
 
         if (!string.IsNullOrEmpty(NEWupgradesData))
         {
-            string toronn = NEWupgradesData;
+            string pendingData = NEWupgradesData;
             NEWupgradesData = string.Empty;
-            return toronn;
+            return pendingData;
         }
 
         int total = System.Enum.GetValues(typeof(UpgradesManager.UpgradeTypes)).Length;
@@ -299,8 +299,8 @@ public class UserProfile : HubSubsystem, ISaveLoad
         {
             for (int i = 0; i < total; i++)
             {
-                int temp = Mathf.Min(_upgrades[(UpgradesManager.UpgradeTypes)i], 99);
-                upgrades += temp.ToString("00");
+                int level = Mathf.Min(_upgrades[(UpgradesManager.UpgradeTypes)i], 99);
+                upgrades += level.ToString("00");
             }
         }
         else
