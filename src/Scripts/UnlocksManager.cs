@@ -66,7 +66,7 @@ public class UnlocksManager : HubSubsystem, ISaveLoad
             }
 
         }
-		allowedCharacters.RemoveAll(_cac => _unlocksCopy.Contains(_cac) != unlocked);
+		allowedCharacters.RemoveAll(id => _unlocksCopy.Contains(id) != unlocked);
 		allowedCharacters.Remove("random");
         if(!includeStocks) {
             allowedCharacters.Remove("stockMale");
@@ -142,25 +142,25 @@ public class UnlocksManager : HubSubsystem, ISaveLoad
         Core.Debug.Log("allcharacters.length = " + _list.Length);
         for (int i = 0; i < _list.Length; i++)
         {
-            string temp = _list[i].itunesID;
-            if (!_unlocks.Contains(temp))
+            string itunesID = _list[i].itunesID;
+            if (!_unlocks.Contains(itunesID))
             {
-                if (temp.Contains("secret"))
+                if (itunesID.Contains("secret"))
                 {
-                    string score = temp.Replace("secret", string.Empty).Trim();
+                    string score = itunesID.Replace("secret", string.Empty).Trim();
                     int _score;
                     bool isParsable = int.TryParse(score, out _score);
 
                     if (isParsable) AllSecretCharacters[_list[i].ID] = _score;
                     else Core.Debug.Log("Problemo with secret character score");
                 }
-                else if (temp.Contains("enemy"))
+                else if (itunesID.Contains("enemy"))
                 {
-                    string score = temp.Replace("enemy", string.Empty).Trim();
-                    int _score;
-                    bool isParsable = int.TryParse(score, out _score);
+                    string level = itunesID.Replace("enemy", string.Empty).Trim();
+                    int _level;
+                    bool isParsable = int.TryParse(level, out _level);
 
-                    if (isParsable) AllLevelLockedCharacters[_list[i].ID] = _score;
+                    if (isParsable) AllLevelLockedCharacters[_list[i].ID] = _level;
                     else Core.Debug.Log("Problemo with secret character enemyNumber");
                 }
             }
@@ -192,7 +192,7 @@ public class UnlocksManager : HubSubsystem, ISaveLoad
                 allowedCharacters.Add(_list[i].ID);
             }
         }
-        allowedCharacters.RemoveAll(_cac => _unlocksCopy.Contains(_cac));
+        allowedCharacters.RemoveAll(id => _unlocksCopy.Contains(id));
         allowedCharacters.Remove("random");
 
         if (allowedCharacters.Count() > 0) return false;
