@@ -211,8 +211,8 @@ public class GameSaver : HubSubsystem
                 {
                     data += ordredList[i].CardValue.ToString("0");
                     data += ordredList[i].Card.SuperPower.ToString("0");
-                    int temp = Mathf.Min(ordredList[i].Card.Multiplier, 99);
-                    data += temp.ToString("00");
+                    int multiplier = Mathf.Min(ordredList[i].Card.Multiplier, 99);
+                    data += multiplier.ToString("00");
                 }
             }
 
