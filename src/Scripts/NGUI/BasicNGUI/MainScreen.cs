@@ -80,17 +80,17 @@ public class MainScreen : PopupHelper
 		
 	protected void SetupButtons()
 	{
-		UIEventTrigger t0 = Triggers[0].GetComponent<UIEventTrigger>();
-		EventDelegate.Set(t0.onClick, OnCharactersClicked);
+		UIEventTrigger charactersTrigger = Triggers[0].GetComponent<UIEventTrigger>();
+		EventDelegate.Set(charactersTrigger.onClick, OnCharactersClicked);
 		
-		UIEventTrigger t1 = Triggers[1].GetComponent<UIEventTrigger>();
-		EventDelegate.Set(t1.onClick, OnUpgradesClicked);
+		UIEventTrigger upgradesTrigger = Triggers[1].GetComponent<UIEventTrigger>();
+		EventDelegate.Set(upgradesTrigger.onClick, OnUpgradesClicked);
 		
-		UIEventTrigger t2 = Triggers[2].GetComponent<UIEventTrigger>();
-		EventDelegate.Set(t2.onClick, OnStoreClicked);		
+		UIEventTrigger storeTrigger = Triggers[2].GetComponent<UIEventTrigger>();
+		EventDelegate.Set(storeTrigger.onClick, OnStoreClicked);		
 		
-		UIEventTrigger t3 = Triggers[3].GetComponent<UIEventTrigger>();
-		EventDelegate.Set(t3.onRelease, OnPlayReleased);
+		UIEventTrigger playTrigger = Triggers[3].GetComponent<UIEventTrigger>();
+		EventDelegate.Set(playTrigger.onRelease, OnPlayReleased);
 
 		EventDelegate.Set(LeaderboardButton.onClick, OnLeaderboardClicked);	
 		EventDelegate.Set(SettingsButton.onClick, OnSettingsClicked);		
