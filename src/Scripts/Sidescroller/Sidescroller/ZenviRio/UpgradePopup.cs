@@ -71,11 +71,11 @@ public class UpgradePopup : PopupHelper
 
         for (int i = 0; i < numupgrades; i++)
         {
-            GameObject CharacterPref = LoadPopupPrefabAndReturnIt("UpgradeItem", ContentNest, false);
+            GameObject itemObject = LoadPopupPrefabAndReturnIt("UpgradeItem", ContentNest, false);
 
-            CharacterPref.transform.localPosition = -Vector3.up * Offset * i;
+            itemObject.transform.localPosition = -Vector3.up * Offset * i;
 
-            AllItems[i] = CharacterPref.GetComponent<UpgradeItem>();
+            AllItems[i] = itemObject.GetComponent<UpgradeItem>();
 
 			AllItems[i].InitItem(this, (UpgradesManager.UpgradeTypes)i);
         }
