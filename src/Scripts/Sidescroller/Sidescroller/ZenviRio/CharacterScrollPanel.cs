@@ -83,14 +83,14 @@ public class CharacterScrollPanel : MonoBehaviour {
     }
 
     private void UpdateTotalCollectedLabels() {
-        int getTotalGhosts = GameHub.Instance.CharacterDB.GetAllCharacters().Length-1;
-        int getcurrentcount = GameHub.Instance.UnlocksManager.totalUnlocks-1;
+        int totalCharacters = GameHub.Instance.CharacterDB.GetAllCharacters().Length-1;
+        int collectedCount = GameHub.Instance.UnlocksManager.totalUnlocks-1;
 
         foreach (UILabel l in CollectedTotalLabel) {
-            l.text = getcurrentcount.ToString();
+            l.text = collectedCount.ToString();
         }
 
-        TotalLabel.text = "/" + getTotalGhosts.ToString();           
+        TotalLabel.text = "/" + totalCharacters.ToString();           
     }
 
     private void UpdatePedestalColor(bool isunlocked, float seconds)
