@@ -272,8 +272,7 @@ public class CharacterPopup : PopupHelper
 	{
 		int total = GameHub.Instance.UnlocksManager.totalUnlocks - 1;
 		bool isCharactersCompleted = total >= 40;
-		bool result = !isCharactersCompleted && Prime31Manager.Instance.IsAdAvailable();
-		return result;
+		return !isCharactersCompleted && Prime31Manager.Instance.IsAdAvailable();
 	}
 	#endregion
 
