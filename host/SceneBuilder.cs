@@ -61,8 +61,7 @@ public static class SceneBuilder
 
     static void BuildHome(MainScreen main)
     {
-        GameObject home = Field(main, "HomeScreen", typeof(UIWidget));
-        GameObject homeGo = home;
+        GameObject homeGo = Field(main, "HomeScreen", typeof(UIWidget));
         Set(main, "MainBG", Go("MainBG", homeGo, typeof(UITexture)).GetComponent<UITexture>());
         Set(main, "BG", Go("BG", homeGo, typeof(UISprite)));
         GameObject logo = Go("Logo", homeGo, new Vector3(0, 300, 0), typeof(UISprite), typeof(TweenPosition));
