@@ -68,13 +68,13 @@ public static class Prefabs
         return root;
     }
 
-    static void Popup(string name, Type type, Action<Component> hand)
+    static void Popup(string name, Type type, Action<Component> buildParts)
     {
         EngineHost.RegisterAsset("Prefabs/UI/Popups/" + name, () =>
         {
             GameObject root = Root(name);
             Component c = Add(root, type);
-            if (hand != null) hand(c);
+            if (buildParts != null) buildParts(c);
             Fill(root);
             root.SetActive(true);
             return root;
