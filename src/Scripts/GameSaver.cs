@@ -253,15 +253,15 @@ public class GameSaver : HubSubsystem
 
         for (int i = 0; i < 4; i++)
         {
-            int temp0 = Mathf.Min(ScoreBoard.Instance.BoostsCurrentCount[i], 999);
-            boost += temp0.ToString("000");
+            int count = Mathf.Min(ScoreBoard.Instance.BoostsCurrentCount[i], 999);
+            boost += count.ToString("000");
 
-            int temp1 = Mathf.Min(ScoreBoard.Instance.BoostsTimesUsed[i], 99);
-            boost += temp1.ToString("00");
+            int timesUsed = Mathf.Min(ScoreBoard.Instance.BoostsTimesUsed[i], 99);
+            boost += timesUsed.ToString("00");
 
 
-            int temp2 = Mathf.Min(ScoreBoard.Instance.BoostsPrices[i], 999);
-            boost += temp2.ToString("000");
+            int price = Mathf.Min(ScoreBoard.Instance.BoostsPrices[i], 999);
+            boost += price.ToString("000");
         }
 
         return boost;
