@@ -313,15 +313,15 @@ public class UpgradeButton : MonoBehaviour
         ScoreBoard.Instance.BoostsTimesUsed[Value]++;
 
         int inflation = 0;
-        int timesused = 0;
-        int tempprice = 0;
+        int usageInflation = 0;
+        int newPrice = 0;
 
         inflation = (int)(ScoreBoard.Instance.InflationAmount * LevelManager.Instance.CurrentLevel);
-        timesused = (int)(ScoreBoard.Instance.InflationAmount * ScoreBoard.Instance.BoostsTimesUsed[Value]);
-        tempprice = ScoreBoard.Instance.BoostsPrices[Value] + inflation + timesused;
+        usageInflation = (int)(ScoreBoard.Instance.InflationAmount * ScoreBoard.Instance.BoostsTimesUsed[Value]);
+        newPrice = ScoreBoard.Instance.BoostsPrices[Value] + inflation + usageInflation;
 
-        UpdateTag(tempprice);
-        ScoreBoard.Instance.BoostsPrices[Value] = tempprice;
+        UpdateTag(newPrice);
+        ScoreBoard.Instance.BoostsPrices[Value] = newPrice;
         ToggleBoost(PowerUpStages.Idle);
         ButtonGlow.alpha = 0;
         ReadyGlow.SetActive(false);
