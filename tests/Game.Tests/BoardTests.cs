@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Play, tutorial, moves, special tiles, boosts and shuffle (J3-J8), and the board's rules.</summary>
+/// <summary>Play, tutorial, moves, special tiles, boosts and shuffle, and the board's rules.</summary>
 public class BoardTests : GameTest
 {
     static GameManager Game => GameManager.Instance;

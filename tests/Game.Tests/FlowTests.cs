@@ -4,7 +4,7 @@ using Services;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Level end, game over, slots, results and the saved game (J9-J12, J20) and the rules under them.</summary>
+/// <summary>Level end, game over, slots, results and the saved game, and the rules under them.</summary>
 public class FlowTests : GameTest
 {
     static ScoreBoard Board => ScoreBoard.Instance;
@@ -49,7 +49,7 @@ public class FlowTests : GameTest
     static string Text(Component popup, string label) => Field<UILabel>(popup, label).text;
 
     [Fact]
-    public void J9_LevelCompleteTurnsHeartsIntoScoreAndCoinsAndStartsTheNextLevel()
+    public void LevelCompleteTurnsHeartsIntoScoreAndCoinsAndStartsTheNextLevel()
     {
         StartGame();
         TargetPanel.TargetCount = 1;
@@ -84,7 +84,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void J10_GameOverClearsTheSavedGameAndShowsTheResults()
+    public void GameOverClearsTheSavedGameAndShowsTheResults()
     {
         StartGame();
         Move();
@@ -104,7 +104,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void J11_SlotsSpendATokenPayThreeAlikeAndQuitTurnsTokensIntoCoins()
+    public void SlotsSpendATokenPayThreeAlikeAndQuitTurnsTokensIntoCoins()
     {
         GameOver(() => { Profile.TimesPlayed = 3; Board.SlotsTokens = 3; });
         SlotsPopup slots = Find<SlotsPopup>("SlotsPopup");
@@ -182,7 +182,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void J12_ResultsShowScoreNewBestAndRewardDoubledAfterAnAdThenPlayAgain()
+    public void ResultsShowScoreNewBestAndRewardDoubledAfterAnAdThenPlayAgain()
     {
         GameOver(() => { Board.ScoreCount = 900; Board.RewardCount = 40; });
         ResultsPopup results = Find<ResultsPopup>("ResultsPopup");
@@ -244,7 +244,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void J20_ContinueRestoresTheSavedGame()
+    public void ContinueRestoresTheSavedGame()
     {
         StartGame();
         Move();

@@ -28,7 +28,7 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void J1_Launch_ShowsTheCastButtonsMusicStampAndStoreNotification()
+    public void Launch_ShowsTheCastButtonsMusicStampAndStoreNotification()
     {
         LaunchPlayed();
         Assert.False(Active("StoreNotification"));
@@ -60,7 +60,7 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void J2_FirstCharacter_GroomStartsTheHomeScreen_BrideReloadsWithHer_NeverAgain()
+    public void FirstCharacter_GroomStartsTheHomeScreen_BrideReloadsWithHer_NeverAgain()
     {
         Launch();
         Assert.True(Active("CharacterSelectionPopup"));
@@ -84,7 +84,7 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void J13_Pause_ResumeHelpThenReallyQuitClearsTheSavedGameAndReloads()
+    public void Pause_ResumeHelpThenReallyQuitClearsTheSavedGameAndReloads()
     {
         LaunchPlayed();
         Tap("PlayButton", 8);
@@ -117,7 +117,7 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void J14_Help_PagesWithNextAndPreviousOffAtTheEnds_QuitCloses()
+    public void Help_PagesWithNextAndPreviousOffAtTheEnds_QuitCloses()
     {
         LaunchPlayed();
         Tap("HelpButton");
@@ -136,7 +136,7 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void J15_Settings_SwitchesRestoreReviewTwitter_ColourBlindTiles()
+    public void Settings_SwitchesRestoreReviewTwitter_ColourBlindTiles()
     {
         LaunchPlayed();
         Tap("SettingsButton");
@@ -161,7 +161,7 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void J15_Settings_TranslationSwitchTurnsSpanishOffAndOn()
+    public void Settings_TranslationSwitchTurnsSpanishOffAndOn()
     {
         Program.Start(0, null, null, "es");
         PlayerPrefsX.SetBool("firsttime", false);
@@ -182,7 +182,7 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void J22_ProfileKept_AfterPlayingQuittingAndStartingAgain()
+    public void ProfileKept_AfterPlayingQuittingAndStartingAgain()
     {
         string dir = Path.Combine(Path.GetTempPath(), "vc-" + Guid.NewGuid());
         Directory.CreateDirectory(dir);

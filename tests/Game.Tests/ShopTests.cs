@@ -3,7 +3,7 @@ using Services;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Store, upgrades, characters, the gift and the cloud copy (J16–J19, J21) and the rules they rest on.</summary>
+/// <summary>Store, upgrades, characters, the gift and the cloud copy, and the rules they rest on.</summary>
 public class ShopTests : GameTest
 {
     static string[] Standard = { "cowboy", "cowgirl", "prince", "princess", "rockstar", "popDiva", "surfer", "hulaGirl" };
