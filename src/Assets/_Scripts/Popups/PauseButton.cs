@@ -11,8 +11,8 @@ public class PauseButton : MonoBehaviour
 
     void Update()
     {
-        var b = !SelectionManager.Instance.SelectionIsBlocked ? 1f : 0.2f;
-        if(TutorialScreen.Instance != null) b = 0.2f;
-        alphaSprite.alpha = b;
+        var alpha = !SelectionManager.Instance.SelectionIsBlocked ? 1f : 0.2f;
+        if(TutorialScreen.Instance != null) alpha = 0.2f;
+        alphaSprite.alpha = alpha;
     }
 }
