@@ -344,7 +344,7 @@ public class MsgBox : MonoBehaviour
 
         for(var i = 0; i < HeartsQuantity - 1; i++)
         {
-            GameObject tmpHeart = Instantiate(HeartPrizeIcon) as GameObject;
+            GameObject tmpHeart = Instantiate(HeartPrizeIcon);
             tmpHeart.transform.parent = poolParent;
             tmpHeart.transform.localScale = Vector3.one;
             tmpHeart.transform.localPosition = Vector3.zero;
@@ -358,7 +358,7 @@ public class MsgBox : MonoBehaviour
 
         for(var i = 0; i < HeartsQuantity - 1; i++)
         {
-            GameObject tmpSlot = Instantiate(HeartSlot) as GameObject;
+            GameObject tmpSlot = Instantiate(HeartSlot);
             tmpSlot.transform.parent = poolParent;
             tmpSlot.transform.localScale = Vector3.one;
             tmpSlot.transform.localPosition = Vector3.zero;
