@@ -118,7 +118,6 @@ public class ConfirmationPopup : PopupHelper
         var mPrefab = GameHub.Instance.CharacterDB
             .GetCharacter(PurchasedCharacterID).MainPrefab;
         var character =
-            (GameObject)
             Instantiate(Resources.Load<GameObject>("Prefabs/CACs/" + mPrefab));
         character.transform.parent = CharacterNest.transform;
         character.transform.localScale = Vector3.one;
