@@ -120,8 +120,8 @@ public class ResultsPopup : PopupHelper
 
     protected void SetupButtons()
     {
-        GameObject popUps = Utils.FindObject(this.gameObject, "ResultsButtons");
-        UIButton newGameButton = Utils.FindComponentUnder<UIButton>(popUps, "DivorceButton");
+        GameObject resultsButtons = Utils.FindObject(this.gameObject, "ResultsButtons");
+        UIButton newGameButton = Utils.FindComponentUnder<UIButton>(resultsButtons, "DivorceButton");
         if (newGameButton != null)
         {
             EventDelegate.Set(newGameButton.onClick, RestartGame);
@@ -239,9 +239,8 @@ public class ResultsPopup : PopupHelper
 
         RewardLabel.text = _reward.ToString();
         GameHub.Instance.UserProfile.AddGold(_reward);
-        int gold = GameHub.Instance.UserProfile.Gold;
 
-        GoldCountLabel.text = gold.ToString();
+        GoldCountLabel.text = GameHub.Instance.UserProfile.Gold.ToString();
     }
 
     private void PayAdsAway(int coinsAmount)
@@ -454,7 +453,7 @@ public class ResultsPopup : PopupHelper
         {
             goPrefab = Resources.Load<GameObject>("Prefabs/CACs/CAC_001_GroomBoy");
         }
-        Hero = (GameObject)Instantiate(goPrefab);
+        Hero = Instantiate(goPrefab);
         Hero.transform.parent = CakeCacLeft.transform;
         Hero.transform.localScale = Vector3.one;
         Hero.transform.localPosition = Vector3.zero;
@@ -471,12 +470,12 @@ public class ResultsPopup : PopupHelper
         }
         villainMainPrefab = GameHub.Instance.CharacterDB.GetCharacter(villainID).MainPrefab;
 
-        GameObject goPrefab2 = Resources.Load<GameObject>("Prefabs/CACs/" + villainMainPrefab);
-        if (goPrefab2 == null)
+        GameObject villainPrefab = Resources.Load<GameObject>("Prefabs/CACs/" + villainMainPrefab);
+        if (villainPrefab == null)
         {
-            goPrefab2 = Resources.Load<GameObject>("Prefabs/CACs/CAC_002_BrideLady");
+            villainPrefab = Resources.Load<GameObject>("Prefabs/CACs/CAC_002_BrideLady");
         }
-        Villain = (GameObject)Instantiate(goPrefab2);
+        Villain = Instantiate(villainPrefab);
         Villain.transform.parent = CakeCacRight.transform;
         Villain.transform.localScale = Vector3.one;
         Villain.transform.localPosition = Vector3.zero;
