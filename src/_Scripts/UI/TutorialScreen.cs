@@ -67,12 +67,12 @@ public class TutorialScreen : PopupHelper
             character = MainScreen.Instance._heroID;
         }
         string mainPrefab = GameHub.Instance.CharacterDB.GetCharacter(character).MainPrefab;
-        GameObject temp = Resources.Load<GameObject>("Prefabs/CACs/" + mainPrefab);
-        if (temp == null)
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/CACs/" + mainPrefab);
+        if (prefab == null)
         {
-            temp = Resources.Load<GameObject>("Prefabs/CACs/CAC_001_GroomBoy");
+            prefab = Resources.Load<GameObject>("Prefabs/CACs/CAC_001_GroomBoy");
         }
-        Hero = Instantiate(temp);
+        Hero = Instantiate(prefab);
         Hero.transform.parent = CacNest.transform;
         Hero.transform.localScale = Vector3.one;
         Hero.transform.localPosition = Vector3.zero;
