@@ -173,7 +173,7 @@ public class CharactersManager : MonoBehaviour {
 		
 		//check if this level assigns an npc, if so instantiate that npc, otherwise, instantiate npc from chars db
 		if(LevelManager.Instance.CurrentLevel < LevelManager.Instance.LevelsArray.Length && LevelCacPrefab != null && !(playerName.Contains(LevelCacPrefab.name)) ) {
-			Enemy = Instantiate(LevelCacPrefab) as GameObject;
+			Enemy = Instantiate(LevelCacPrefab);
 		}
 		else {
 			
@@ -186,7 +186,7 @@ public class CharactersManager : MonoBehaviour {
 			
 			string enemyMainPrefab = GameHub.Instance.CharacterDB.GetCharacter(playerPartner).MainPrefab;
 			
-			Enemy = Instantiate(Resources.Load<GameObject>("Prefabs/CACs/"+enemyMainPrefab)) as GameObject;
+			Enemy = Instantiate(Resources.Load<GameObject>("Prefabs/CACs/"+enemyMainPrefab));
 			
 		}
 		
@@ -265,7 +265,7 @@ public class CharactersManager : MonoBehaviour {
 	
 	public void SetupBrawler(){
 		
-		brawler = Instantiate(brawler) as GameObject;
+		brawler = Instantiate(brawler);
 		brawler.transform.parent = Hero.transform.parent;
 		brawler.transform.localPosition = Vector3.up*50f;
 		brawler.transform.localScale = Vector3.one;

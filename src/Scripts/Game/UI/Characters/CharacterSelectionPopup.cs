@@ -67,7 +67,7 @@ public class CharacterSelectionPopup : PopupHelper
 		GameObject gromCAC = Resources.Load<GameObject>("Prefabs/CACs/" + gromMAC);
 
 		if (gromCAC == null) gromCAC = Resources.Load<GameObject>("Prefabs/CACs/CAC_001_GroomBoy");	
-		Groom = Instantiate(gromCAC) as GameObject;
+		Groom = Instantiate(gromCAC);
 		Groom.transform.parent = RightCACnest;
 		Groom.transform.localScale = Vector3.one;
 		Groom.transform.localPosition = Vector3.zero;
@@ -78,7 +78,7 @@ public class CharacterSelectionPopup : PopupHelper
 		GameObject bridCAC = Resources.Load<GameObject>("Prefabs/CACs/" + bridMAC);
 
 		if (bridCAC == null) bridCAC = Resources.Load<GameObject>("Prefabs/CACs/CAC_002_BrideLady");
-		Bride = Instantiate(bridCAC) as GameObject;
+		Bride = Instantiate(bridCAC);
 		Bride.transform.parent = LeftCACnest;
 		Bride.transform.localScale = Vector3.one;
 		Bride.transform.localPosition = Vector3.zero;

@@ -206,7 +206,7 @@ public class CollectionPopup : PopupHelper
 
 		string mainCAC = GameHub.Instance.CharacterDB.GetCharacter(_cacData.ID).MainPrefab;
 		Transform CACnest = NewCharacter.transform.parent;
-		NewCharacter = Instantiate(Resources.Load<GameObject>("Prefabs/CACs/" + mainCAC)) as GameObject;
+		NewCharacter = Instantiate(Resources.Load<GameObject>("Prefabs/CACs/" + mainCAC));
 		if (NewCharacter != null)
 		{
 			NewCharacter.transform.parent = CACnest;

@@ -177,7 +177,7 @@ public class CharacterSelectItem : MonoBehaviour
 
 		var cacPrefab = Resources.Load<GameObject>("Prefabs/CACs/" + _data.MainPrefab);
 
-		var cacObject = Instantiate(cacPrefab) as GameObject;
+		var cacObject = Instantiate(cacPrefab);
 		_cac = cacObject.GetComponent<Character>();
 		cacObject.transform.parent = base.transform;
 		cacObject.transform.localScale = Vector3.one;
@@ -217,7 +217,7 @@ public class CharacterSelectItem : MonoBehaviour
 		var prefab = Resources.Load<GameObject>("Prefabs/SecretCharacter" + kind);
 		if (prefab != null)
 		{
-			var secret = Instantiate(prefab) as GameObject;
+			var secret = Instantiate(prefab);
 			secret.transform.parent = _cac.transform.parent;
 			secret.transform.localScale = Vector3.one;
 			secret.transform.localPosition = Vector3.zero;
