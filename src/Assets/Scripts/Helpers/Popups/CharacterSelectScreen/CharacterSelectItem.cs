@@ -61,13 +61,13 @@ public class CharacterSelectItem : MonoBehaviour
 				//delay the hiding/showing of the lock icon so that the item is less conflicting
 				if (isFocused)
 				{
-					CancelInvoke("HideLockIcon");
+					CancelInvoke("ShowLockIcon");
 					ToggleLockIcon(0);
 				}
 				else
 				{
 					//wait for the item to not be focused and then restore the lock icon
-					Invoke("HideLockIcon", animTime * 0.7f);
+					Invoke("ShowLockIcon", animTime * 0.7f);
 				}
 			}
 			else
@@ -151,7 +151,7 @@ public class CharacterSelectItem : MonoBehaviour
 	/// <summary>
 	/// Sets the lock icon alpha back to full
 	/// </summary>
-	void HideLockIcon()
+	void ShowLockIcon()
 	{
 		locktoggle.alpha = 1;
 	}
